@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PizzaDestination : MonoBehaviour {
+
+    public bool onInnerCircle;
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class TutorialW2Level10 : MonoBehaviour {
+    // Use this for initialization
+	void Awake () {
+        string infoToShow = FindObjectOfType<ParseXML>().getTutorialTexts()[10];
+        FindObjectOfType<ShowError>().showStableText(infoToShow);
+        BossTutorial bossTutorial = FindObjectOfType<BossTutorial>();
+        bossTutorial.Initialize();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SwipePower : MonoBehaviour {
+
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
