@@ -79,9 +79,9 @@ public class Garage : MonoBehaviour {
 		selectedCategory=AVERAGE;
 		selectedCars= new int[3];
 
-		cars[SLOW]= new GameObject[cars[SLOW]=new GameObject[tubeSlow.transform.childCount].Length];
-		cars[AVERAGE]= new GameObject[cars[AVERAGE]=new GameObject[tubeAverage.transform.childCount].Length];
-		cars[FAST]= new GameObject[cars[FAST]=new GameObject[tubeFast.transform.childCount].Length];
+		cars[SLOW]= new GameObject[tubeSlow.transform.childCount];
+		cars[AVERAGE]= new GameObject[tubeAverage.transform.childCount];
+		cars[FAST]= new GameObject[tubeFast.transform.childCount];
 		for (int i=0;i<tubeSlow.transform.childCount;i++){
 			cars[SLOW][i]=tubeSlow.transform.GetChild(i).gameObject;
 			if(abductionNumbers[SLOW][i]<0){

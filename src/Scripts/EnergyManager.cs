@@ -1,0 +1,87 @@
+using UnityEngine;
+using System;
+
+// keeps the energy (DataHolder.energy) and gives one back every ENERGY_REFILL_SECONDS below the cap,
+// counted from the time saved in "unbiasedTimer", so that the time the game was closed counts too
+public class EnergyManager : MonoBehaviour
+{
+    private DataHolder dataHolder;
+
+    void Update()
+    {
+        refill();
+    }
+
+    private DataHolder getDataHolder()
+    {
+        if (dataHolder == null)
+        {
+            dataHolder = FindObjectOfType<DataHolder>();
+        }
+        return dataHolder;
+    }
+
+    private DateTime readTimer()
+    {
+        if (!PlayerPrefs.HasKey("unbiasedTimer"))
+        {
+            writeTimer(UnbiasedTime.Instance.Now());
+        }
+        return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("unbiasedTimer")));
+    }
+
+    private void writeTimer(DateTime time)
+    {
+        PlayerPrefs.SetString("unbiasedTimer", time.ToBinary().ToString());
+        PlayerPrefs.Save();
+    }
+
+    private void refill()
+    {
+        DateTime now = UnbiasedTime.Instance.Now();
+        if (getDataHolder().energy >= GameData.MAX_ENERGY)
+        {
+            writeTimer(now);
+            return;
+        }
+        DateTime timer = readTimer();
+        int gained = (int)((now - timer).TotalSeconds / GameData.ENERGY_REFILL_SECONDS);
+        if (gained > 0)
+        {
+            int energy = Mathf.Min(GameData.MAX_ENERGY, dataHolder.energy + gained);
+            dataHolder.energy = energy;
+            writeTimer(energy >= GameData.MAX_ENERGY ? now : timer.AddSeconds(gained * GameData.ENERGY_REFILL_SECONDS));
+        }
+    }
+
+    public void addEnergy(int amount)
+    {
+        refill();
+        dataHolder.energy += amount;
+    }
+
+    public void spendEnergy(int amount)
+    {
+        refill();
+        if (dataHolder.energy >= GameData.MAX_ENERGY)
+        {
+            writeTimer(UnbiasedTime.Instance.Now());
+        }
+        dataHolder.energy -= amount;
+    }
+
+    public string getEnergyCount()
+    {
+        refill();
+        return dataHolder.energy.ToString();
+    }
+
+    // time left to the next energy, as m:ss
+    public string getEnergyTime()
+    {
+        refill();
+        double passed = (UnbiasedTime.Instance.Now() - readTimer()).TotalSeconds;
+        int left = Mathf.Max(0, Mathf.CeilToInt((float)(GameData.ENERGY_REFILL_SECONDS - passed)));
+        return (left / 60) + ":" + (left % 60).ToString("00");
+    }
+}

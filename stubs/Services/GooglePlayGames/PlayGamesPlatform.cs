@@ -1,0 +1,39 @@
+// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): the player is never signed in, so
+// scores are written to the log and reported as not sent.
+using System;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        private static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
+
+        private PlayGamesPlatform()
+        {
+        }
+
+        public static bool DebugLogEnabled { get; set; }
+
+        public static PlayGamesPlatform Instance
+        {
+            get { return instance; }
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            UnityEngine.Debug.Log("Google Play Games: activated (no sign-in service is reached here).");
+            return instance;
+        }
+
+        // Answers at once (synchronously) with false: not signed in.
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            UnityEngine.Debug.Log("Google Play Games: score " + score + " for leaderboard '" + board
+                + "' not sent (not signed in).");
+            if (callback != null)
+            {
+                callback(false);
+            }
+        }
+    }
+}

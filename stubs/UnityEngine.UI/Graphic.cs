@@ -1,0 +1,30 @@
+// Stand-ins for UnityEngine.UI graphics: nothing is drawn; each keeps the text, sprite and colour the code sets.
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+    }
+
+    public class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+}

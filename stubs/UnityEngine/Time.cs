@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.Time: follows the frames the host steps (no real-time waiting).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float scale = 1f;
+
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float fixedDeltaTime = 0.02f;
+        public static float maximumDeltaTime = 0.3333333f;
+
+        public static float fixedTime
+        {
+            get { return time; }
+        }
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = Mathf.Clamp(value, 0f, 100f); }
+        }
+
+        internal static void Reset()
+        {
+            scale = 1f;
+            deltaTime = 0f;
+            unscaledDeltaTime = 0f;
+            time = 0f;
+            unscaledTime = 0f;
+            realtimeSinceStartup = 0f;
+            timeSinceLevelLoad = 0f;
+            frameCount = 0;
+            fixedDeltaTime = 0.02f;
+        }
+
+        internal static void Advance(float realDelta)
+        {
+            frameCount++;
+            unscaledDeltaTime = realDelta;
+            deltaTime = Mathf.Min(realDelta, maximumDeltaTime) * scale;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+            unscaledTime += realDelta;
+            realtimeSinceStartup += realDelta;
+        }
+
+        internal static void SetDelta(float value)
+        {
+            deltaTime = value;
+        }
+
+        internal static void SceneLoaded()
+        {
+            timeSinceLevelLoad = 0f;
+        }
+    }
+}
