@@ -55,6 +55,7 @@ public static partial class Scenes
             carIcons[i] = "Car_" + types[i / 6] + "_" + (i % 6 + 1);
         }
         prelevel.carIconSpritesTemp = Sprites(carIcons);
+        prelevel.shopPanel = ShopPrefab();
         Add<OptionsMenu>("MainMenu/Options");
         Add<DailyGiftManager>("MainMenu/DailyGift");
     }

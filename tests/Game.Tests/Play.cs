@@ -57,6 +57,12 @@ public static class Play
         Assert.True(condition(), "condition not met within " + maxSeconds + " s");
     }
 
+    /// <summary>Whether a live object has this name (GameObject.Find would create it).</summary>
+    public static bool Exists(string name)
+    {
+        return Array.Exists(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name == name);
+    }
+
     public static void NoExceptions()
     {
         Assert.True(EngineHost.Exceptions.Count == 0, EngineHost.Exceptions.Count == 0 ? "" : EngineHost.Exceptions[0].ToString());
