@@ -10,7 +10,7 @@ public class CompleteAchievements : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		
+		InitializeGooglePlayServices();
 	}
 	
 	private void InitializeGooglePlayServices()
@@ -39,6 +39,9 @@ public class CompleteAchievements : MonoBehaviour {
 
 	public void reportAchievementProgress(string achievementName, int current, int total)
 	{
+		Social.ReportProgress(GetAchievementIDString(achievementName), (double)current * 100 / total, (bool success) => {
+			// handle success or failure
+		});
 	}
 
 	private string GetAchievementIDString(string achievementName)
@@ -102,6 +105,9 @@ public class CompleteAchievements : MonoBehaviour {
 
     private void ShowErrorPopup()
     {
+        GameObject popup = new GameObject("GameCenterErrorPopup");
+        popup.transform.SetParent(GameObject.Find("Canvas").transform, false);
+        popup.AddComponent<Popup>().popupType = Popup.PopupType.GAME_CENTER_ERROR;
     }
 
 	public void ReportScore(long score)

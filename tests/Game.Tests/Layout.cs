@@ -1,0 +1,83 @@
+// A level's small layout for tests: circles with a switch point and cars, built into the level scene's own build
+// (after the level's scripts, before any Awake), so that Awake and Start run in a scene's order.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Layout
+{
+    /// <summary>Boots to the main menu on the given prefs, then loads the level as the prelevel does, the layout built into it.</summary>
+    public static void Enter(int world, int level, Action layout, Action beforeBoot = null)
+    {
+        Play.ToMainMenu(beforeBoot);
+        Load("world" + world + "_Level" + level, world, level, layout);
+    }
+
+    public static void Load(string scene, int world, int level, Action layout)
+    {
+        EngineHost.SceneBuilder = delegate (string name)
+        {
+            Scenes.Build(name);
+            if (name == scene && layout != null)
+            {
+                layout();
+            }
+        };
+        PassMenuValues pass = UnityEngine.Object.FindObjectOfType<PassMenuValues>();
+        pass.passWorldNo(world);
+        pass.setLevelNo(level);
+        PlayerPrefs.SetInt("lastPlayedWorld", world);
+        PlayerPrefs.SetInt("lastPlayedLevel", level);
+        SceneManager.LoadScene(scene);
+        Play.Frames(2);
+    }
+
+    /// <summary>The first tap once the black screen has faded: the level runs at full speed.</summary>
+    public static void Begin()
+    {
+        Play.Seconds(1f);
+        Input.PressMouse(0, new Vector3(5f, 5f, 0f));
+        Play.Frames(1);
+        Input.ReleaseMouse(0, new Vector3(5f, 5f, 0f));
+        Play.Seconds(0.5f);
+    }
+
+    /// <summary>A circle of the given radius, measured by the switch point on its edge.</summary>
+    public static GameObject Circle(Vector3 center, float radius)
+    {
+        GameObject circle = new GameObject("Circle");
+        circle.transform.position = center;
+        circle.AddComponent<Circle>();
+        GameObject point = new GameObject("Switch");
+        point.transform.position = center + new Vector3(0f, 0f, radius);
+        point.AddComponent<SphereCollider>();
+        point.AddComponent<SwitchPoint>().circle1 = circle;
+        return circle;
+    }
+
+    /// <summary>A car of the player's car prefab on a circle.</summary>
+    public static CarMovement Car(GameData.CarType type, int model, GameObject circle, float angle)
+    {
+        CarMovement car = UnityEngine.Object.Instantiate(Scenes.CarPrefab(type, model)).GetComponent<CarMovement>();
+        car.initialize(circle, angle, false);
+        return car;
+    }
+
+    /// <summary>Two average cars on one circle: the convoy star needs both.</summary>
+    public static CarMovement[] TwoCars()
+    {
+        GameObject circle = Circle(Vector3.zero, 5f);
+        UnityEngine.Object.FindObjectOfType<Victory>().winCircle = circle;
+        return new[] { Car(GameData.CarType.AVERAGE, 0, circle, 90f), Car(GameData.CarType.AVERAGE, 1, circle, 200f) };
+    }
+
+    /// <summary>The cars join one convoy, each behind the next.</summary>
+    public static void Join(params CarMovement[] cars)
+    {
+        for (int i = 0; i + 1 < cars.Length; i++)
+        {
+            cars[i].setNextCar(cars[i + 1]);
+            cars[i + 1].setPreviousCar(cars[i]);
+        }
+    }
+}
