@@ -326,6 +326,10 @@ namespace UnityEngine
                     }
                 }
             }
+            if (parts.Length == 1 && name.StartsWith("Car_"))
+            {
+                return null; // a car is level layout, which a try or a test builds: a missing one is missing, as in Unity
+            }
             if (parts.Length == 1)
             {
                 return new GameObject(name);
