@@ -143,6 +143,10 @@ public static partial class Scenes
             voice.bossVoicesMedium = Clips("BossMedium1");
             voice.bossVoicesLong = Clips("BossLong1");
             Component tutorial = Fill(Make(script).AddComponent(type));
+            if (tutorial is TutorialLevel2)
+            {
+                ((TutorialLevel2)tutorial).speedButton = Make("Canvas/SpeedButton").transform;
+            }
             System.Reflection.FieldInfo field = type.GetField("tutorialIndex");
             if (field != null)
             {

@@ -76,4 +76,225 @@ public class LevelTests
         Assert.EndsWith("-6", TextOf("Prelevel/PanelTop/LevelName/Text"));
         Play.NoExceptions();
     }
+
+    private static CarMovement[] Won(int level, System.Action beforeBoot)
+    {
+        CarMovement[] cars = null;
+        Layout.Enter(1, level, () => cars = Layout.TwoCars(), beforeBoot);
+        Layout.Begin();
+        Layout.Join(cars);
+        Play.Seconds(2f);
+        return cars;
+    }
+
+    private static System.Action Prefs(string key, int value)
+    {
+        return () => PlayerPrefs.SetInt(key, value);
+    }
+
+    [Fact]
+    public void RestartSpendsEnergyAndReloadsThenAsksForEnergy()
+    {
+        Layout.Enter(1, 5, () => Layout.TwoCars(), Prefs("energy", 1));
+        PauseMenu pause = Find<PauseMenu>();
+        pause.pauseGame();
+        pause.restartGame();
+        Play.Frames(2);
+        Assert.Equal(0, PlayerPrefs.GetInt("energy"));
+        Assert.Equal("world1_Level5", Play.Scene);
+        Assert.NotSame(pause, Find<PauseMenu>());
+
+        Find<PauseMenu>().restartGame();
+        Play.Frames(2);
+        Assert.Equal(Popup.PopupType.NOT_ENOUGH_ENERGY, Find<Popup>().popupType);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void MainMenuFromEndPanelMovesLastPlayedLevelOn()
+    {
+        Won(5, () => PlayerPrefsX.SetIntArray("stars", Enumerable.Repeat(3, 90).ToArray()));
+        Find<PauseMenu>().returnMainMenu(true);
+        Play.Frames(2);
+        Assert.Equal("MainMenu", Play.Scene);
+        Assert.Equal(6, PlayerPrefs.GetInt("lastPlayedLevel"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void HelpScreenPausesShowsTextsAndOkResumes()
+    {
+        Layout.Enter(1, 1, () => Layout.TwoCars());
+        Layout.Begin();
+        Assert.Null(Find<SlowGame>());
+        Assert.Null(Find<AutoAbductButton>());
+        Find<PauseMenu>().clickHelpButton();
+        Play.Frames(1);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(1f, GameObject.Find("HelpScreen").GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(Find<ParseXML>().getStandardPopupTexts()[11], TextOf("HelpScreen/Monitor/Title"));
+        GameObject.Find("HelpScreen").GetComponent<Popup>().clickResume();
+        Play.Frames(1);
+        Assert.Equal(1f, Time.timeScale);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void SpeedButtonRaisesTimeScaleToTheQualityMaximumAndBack()
+    {
+        Layout.Enter(1, 5, () => Layout.TwoCars());
+        Layout.Begin();
+        Find<SpeedButton>().setDoubleSpeed(false);
+        Play.Seconds(1f);
+        Assert.Equal(GameData.DOUBLE_TIME_MAX[QualitySettings.GetQualityLevel()], Time.timeScale);
+        Find<SpeedButton>().setDoubleSpeed(false);
+        Play.Frames(2);
+        Assert.Equal(1f, Time.timeScale);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void SwipeDownSpendsASlowerThenAsksForOne()
+    {
+        Layout.Enter(1, 8, () => Layout.TwoCars(), Prefs("slowers", 1));
+        Layout.Begin();
+        Input.PressMouse(0, new Vector3(100f, 400f, 0f));
+        Play.Frames(1);
+        Input.mousePosition = new Vector3(100f, 200f, 0f);
+        Play.Frames(1);
+        Input.ReleaseMouse(0, new Vector3(100f, 200f, 0f));
+        Play.Frames(1);
+        Assert.Equal(0.15f, Time.timeScale);
+        Assert.Equal(0, PlayerPrefs.GetInt("slowers"));
+        Play.Seconds(7f);
+        Assert.Equal(1f, Time.timeScale);
+        Find<SlowGame>().clickSlow();
+        Assert.Equal(Find<ParseXML>().getNeedSlowerText(), TextOf("Canvas/InfoText"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void AutoAbductWinsTheConvoyStarThenAsksForOne()
+    {
+        Layout.Enter(1, 12, () => Layout.TwoCars(), Prefs("autoAbducts", 1));
+        Layout.Begin();
+        AutoAbductButton button = Find<AutoAbductButton>();
+        button.clickAutoAbductButton();
+        Play.Frames(2);
+        Assert.True(Find<Victory>().hasWon());
+        Assert.Equal(0, PlayerPrefs.GetInt("autoAbducts"));
+        button.clickAutoAbductButton();
+        Assert.Equal(Find<ParseXML>().getNeedAutoAbductText(), TextOf("Canvas/InfoText"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void CrashShowsLosePanelMenuMusicAndMoreEnergyAtFive()
+    {
+        Layout.Enter(1, 5, () => Layout.TwoCars(), Prefs("energy", 5));
+        Layout.Begin();
+        Find<Victory>().loseGame();
+        Play.Seconds(2f);
+        Assert.True(GameObject.Find("LosePanel").activeSelf);
+        Assert.StartsWith("Lose", GameObject.Find("LosePanel/ZeroLose").GetComponent<Image>().sprite.name);
+        Assert.Equal("MenuMusic", Find<MusicPlayer>().GetComponent<AudioSource>().clip.name);
+        Assert.Equal(Popup.PopupType.MORE_ENERGY, Find<Popup>().popupType);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void InfoTutorialShowsItsTextAndBossPagesThenResumes()
+    {
+        Layout.Enter(1, 2, () => Layout.TwoCars());
+        ParseXML xml = Find<ParseXML>();
+        Assert.Equal(xml.getTutorialTexts()[1], TextOf("Canvas/InfoText"));
+        Assert.Equal(0f, Time.timeScale);
+        Popup boss = Object.FindObjectsOfType<Popup>().Single(p => p.popupType == Popup.PopupType.BOSS_GAME);
+        Assert.Equal(xml.getBossPopupTexts(1)[0], boss.transform.Find("Monitor/Explanation").GetComponent<Text>().text);
+        foreach (string page in xml.getBossPopupTexts(1))
+        {
+            boss.clickNext();
+        }
+        Play.Frames(2);
+        Assert.Equal(1f, Time.timeScale);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void SlowerTutorialGrantsThreeOnFirstPlayAndTakesThemBackWhenLeft()
+    {
+        Layout.Enter(1, 14, () => Layout.TwoCars());
+        Play.Seconds(1f);
+        Assert.Equal(3, PlayerPrefs.GetInt("slowers"));
+        Find<PauseMenu>().returnMainMenu(false);
+        Play.Frames(2);
+        Assert.Equal("MainMenu", Play.Scene);
+        Assert.Equal(0, PlayerPrefs.GetInt("slowers"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void AchievementsWithoutSignInShowTheGameCenterErrorPopup()
+    {
+        Play.ToMainMenu();
+        Find<CompleteAchievements>().showAchievements();
+        Play.Frames(1);
+        Popup popup = Find<Popup>();
+        Assert.Equal(Popup.PopupType.GAME_CENTER_ERROR, popup.popupType);
+        Assert.Equal(Find<ParseXML>().getStandardPopupTexts()[25], popup.transform.Find("Text").GetComponent<Text>().text);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void CinematicSwapsInTheChosenCarsAndItsEndLoadsTheLevel()
+    {
+        Play.ToMainMenu();
+        Layout.Load("world2_Level1_Cinematic", 2, 1, delegate
+        {
+            CarCinematic car = new GameObject("Car").AddComponent<CarCinematic>();
+            car.carType = GameData.CarType.SLOW;
+            car.activeCircle = new GameObject("Circle");
+            car.radius = 5f;
+        });
+        Assert.StartsWith("Car_SLOW_1", Find<CarCinematic>().name);
+        Find<CinematicToLevel>().animationFinished();
+        Play.Frames(3);
+        Assert.Equal("world2_Level1", Play.Scene);
+    }
+
+    [Fact]
+    public void UfoAbductingALockedModelUnlocksIt()
+    {
+        CarMovement[] cars = null;
+        Layout.Enter(1, 5, delegate
+        {
+            GameObject circle = Layout.Circle(Vector3.zero, 5f);
+            cars = new[] { Layout.Car(GameData.CarType.AVERAGE, 2, circle, 90f), Layout.Car(GameData.CarType.AVERAGE, 3, circle, 200f) };
+        });
+        Layout.Begin();
+        Layout.Join(cars);
+        Play.Until(() => PlayerPrefsX.GetIntArray("abductedCarsAverage")[3] == 0, 20f);
+        Play.Until(() => PlayerPrefsX.GetIntArray("abductedCarsAverage")[2] == 0, 20f);
+        Play.NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(5, 0, 4, 300, 5)]
+    [InlineData(5, 1, 10, 250, 10)]
+    [InlineData(5, 3, 10, 0, 10)]
+    [InlineData(26, 0, 25, 300, 30)]
+    public void StarsPayOnlyNewStarsAndTheFirstWinMovesCurrentLevel(int level, int saved, int currentLevel, int money, int nextCurrentLevel)
+    {
+        Won(level, delegate
+        {
+            int[] stars = new int[90];
+            stars[level - 1] = saved;
+            PlayerPrefsX.SetIntArray("stars", stars);
+            PlayerPrefs.SetInt("currentLevel", currentLevel);
+        });
+        Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[level - 1]);
+        Assert.Equal(money, PlayerPrefs.GetInt("money"));
+        Assert.Equal(nextCurrentLevel, PlayerPrefs.GetInt("currentLevel"));
+        Play.NoExceptions();
+    }
 }
