@@ -297,4 +297,37 @@ public class LevelTests
         Assert.Equal(nextCurrentLevel, PlayerPrefs.GetInt("currentLevel"));
         Play.NoExceptions();
     }
+
+    [Fact]
+    public void PizzaVanStartsAfterItsCountdownAndDeliversForThePizzaStar()
+    {
+        CarMovement[] cars = null;
+        Layout.Enter(1, 16, delegate
+        {
+            cars = Layout.TwoCars();
+            GameObject circle = cars[0].activeCircle;
+            CarMovement van = Layout.Car(GameData.CarType.PIZZA, 0, circle, 0f);
+            van.transform.position = new Vector3(0f, 0f, 5f);
+            van.enabled = false;
+            van.gameObject.AddComponent<PizzaVan>().enabled = false;
+            van.transform.Find("Blob").gameObject.AddComponent<BlobRotateActivator>();
+            GameObject house = new GameObject("House");
+            house.transform.Find("Indicator");
+            house.transform.Find("Destination").position = new Vector3(5f, 0f, 0f);
+            house.transform.Find("Destination").gameObject.AddComponent<PizzaDestination>();
+            PizzaStore store = van.gameObject.AddComponent<PizzaStore>();
+            store.circle = circle;
+            store.spawnTime = 2f;
+            store.destinations = new[] { house };
+            store.destinationTimes = new[] { 60f };
+        }, () => PlayerPrefsX.SetIntArray("chosenAverageCars", new[] { -1, -1, -1, -1, -1, -1 }));
+        Layout.Begin();
+        Assert.NotNull(Find<CountdownText>());
+        Play.Until(() => PlayerPrefs.GetInt("totalPizzas") == 1, 30f);
+        Play.Seconds(2f);
+        Layout.Join(cars);
+        Play.Seconds(2f);
+        Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[15]);
+        Play.NoExceptions();
+    }
 }
