@@ -13,6 +13,7 @@ public static partial class Scenes
     public static void Boot(string prefsFile)
     {
         EngineHost.Reset();
+        EngineHost.LayoutNames.Add("Car_Special_Thief");
         PlayerPrefs.UseFile(prefsFile);
         EngineHost.SceneBuilder = Build;
         EngineHost.LoadNow(First);

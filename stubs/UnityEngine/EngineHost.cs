@@ -25,6 +25,10 @@ namespace UnityEngine
         /// <summary>Called after a scene is loaded, with its name, to create that scene's objects.</summary>
         public static Action<string> SceneBuilder;
 
+        /// <summary>Names of scene content that the host does not build (a level's layout): a lookup of one
+        /// that is missing finds nothing, as in Unity, instead of creating it.</summary>
+        public static readonly HashSet<string> LayoutNames = new HashSet<string>();
+
         /// <summary>Every exception thrown by a game callback, in order.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 

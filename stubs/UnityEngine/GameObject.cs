@@ -326,9 +326,9 @@ namespace UnityEngine
                     }
                 }
             }
-            if (parts.Length == 1 && name.StartsWith("Car_"))
+            if (EngineHost.LayoutNames.Contains(name))
             {
-                return null; // a car is level layout, which a try or a test builds: a missing one is missing, as in Unity
+                return null;
             }
             if (parts.Length == 1)
             {
