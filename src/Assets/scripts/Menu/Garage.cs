@@ -143,9 +143,9 @@ public class Garage : MonoBehaviour {
 
 		triangle.position= new Vector3(0f,-28f,23.9f);
 
-		QualitySettings.SetQualityLevel (4);
-
 		originalQualityLevel=QualitySettings.GetQualityLevel ();
+
+		QualitySettings.SetQualityLevel (4);
 		if (GameData.isVeryWideScreen ()) {
 			GameObject.Find ("HUDGroupCanvas").GetComponent<CanvasScaler> ().matchWidthOrHeight = 0.915f;
 			GetComponent<CanvasScaler> ().matchWidthOrHeight = 0.965f;

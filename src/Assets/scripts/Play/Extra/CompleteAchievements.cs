@@ -39,6 +39,7 @@ public class CompleteAchievements : MonoBehaviour {
 
 	public void reportAchievementProgress(string achievementName, int current, int total)
 	{
+		Social.ReportProgress(GetAchievementIDString(achievementName), 100.0 * current / total, (bool success) => {});
 	}
 
 	private string GetAchievementIDString(string achievementName)
