@@ -69,7 +69,7 @@ public class MenuTests
         Show("Levels", false);
         Menu.behaveAccordingToZoomType();
         Show("Prelevel", true);
-        Play.Frames(60);
+        Play.Frames(2);
         return Object.FindObjectOfType<Prelevel>();
     }
 
@@ -100,6 +100,14 @@ public class MenuTests
         ShopEnergy shop = Object.FindObjectOfType<ShopEnergy>();
         shop.destroyPanel();
         return shop;
+    }
+
+    /// <summary>Waits for an object to show and start.</summary>
+    private static T Shown<T>() where T : Object
+    {
+        Play.Until(() => Object.FindObjectOfType<T>() != null, 1f);
+        Play.Frames(1);
+        return Object.FindObjectOfType<T>();
     }
 
     private static void Escape()
@@ -256,31 +264,29 @@ public class MenuTests
         });
         OpenLevelList();
         OpenPrelevel(1);
+        Play.Frames(2);
         Popup gift = Object.FindObjectOfType<Popup>();
         Assert.Equal(Xml.getStandardPopupTexts()[1], gift.transform.Find("Text").GetComponent<Text>().text);
         Assert.False(GameObject.Find("MainMenu/Prelevel").transform.Find("PanelTop/BackButton").gameObject.activeSelf);
         gift.destroyPopup();
 
-        Prelevel prelevel = Object.FindObjectOfType<Prelevel>();
         PlayerPrefs.SetInt("spawnPopup", (int)Popup.PopupType.STATISTICS);
-        prelevel.initialize();
-        Play.Seconds(1f);
-        Popup stats = Object.FindObjectOfType<Popup>();
+        OpenPrelevel(1);
+        Popup stats = Shown<Popup>();
         Assert.Equal(Xml.getStandardPopupTexts()[4].Replace("*", "12"), stats.transform.Find("Text").GetComponent<Text>().text);
         stats.destroyPopup();
 
         int shown = RateBox.Instance.ShowCount;
         PlayerPrefs.SetInt("spawnPopup", (int)Popup.PopupType.RATE_US);
-        prelevel.initialize();
-        Play.Frames(2);
+        OpenPrelevel(1);
         Assert.Equal(shown + 1, RateBox.Instance.ShowCount);
         Assert.Equal(Xml.getStandardPopupTexts()[3], RateBox.Instance.DefaultTextSettings.Title);
 
         int money = PlayerPrefs.GetInt("money");
         PlayerPrefs.SetInt("spawnPopup", (int)Popup.PopupType.BOSS_MENU);
         PlayerPrefs.SetInt("bossMenuIndex", 7);
-        prelevel.initialize();
-        Play.Seconds(1f);
+        OpenPrelevel(1);
+        Shown<Popup>();
         Assert.Equal(money + 1000, PlayerPrefs.GetInt("money"));
         Assert.Equal(Xml.getBossPopupTitle(7), Text("Canvas/BossMenuPopup(Clone)/Monitor/Title"));
         Assert.Equal("1000", Text("Canvas/BossMenuPopup(Clone)/Monitor/Money"));
