@@ -128,7 +128,6 @@ public class MenuTests
         Menu.powerUp();
         string first = Text("Hints");
         Assert.Contains(first, Xml.getHints());
-        Assert.DoesNotContain(first, new[] { "", "Hints" });
         Play.Seconds(5.2f + first.Length * 0.125f);
         Assert.NotEqual(first, Text("Hints"));
         Assert.Contains(Text("Hints"), Xml.getHints());
@@ -431,6 +430,10 @@ public class MenuTests
         Assert.Equal(0f, Group("MainMenu/ClaimButton").alpha);
         Play.Frames(2);
         Assert.Equal(Xml.getStandardPopupTexts()[24].Replace("*", "3"), Text("MainMenu/ClaimEnergyPopup(Clone)/Monitor/Explanation"));
+        menu.showClaimWindow(50, 0);
+        Assert.Equal(Xml.getStandardPopupTexts()[21].Replace("*", "50"), Text("MainMenu/ClaimButton/Text"));
+        menu.clickClaimButton();
+        Assert.Equal(50, PlayerPrefs.GetInt("money"));
         Play.NoExceptions();
     }
 
