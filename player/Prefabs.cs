@@ -34,4 +34,26 @@ public static partial class Scenes
         shop = root;
         return shop;
     }
+
+    /// <summary>The boss's popup of the menu (BossTutorial in menu mode), with its 5 page dots.</summary>
+    public static GameObject BossMenuPrefab()
+    {
+        GameObject popup = PopupPrefab(Popup.PopupType.BOSS_MENU, "BossMenuPopup");
+        popup.AddComponent<BossTutorial>().menuTutorial = true;
+        Voice(popup);
+        for (int i = 0; i < 5; i++)
+        {
+            Child(popup, "Monitor/Tabs/Tab" + i);
+        }
+        return popup;
+    }
+
+    /// <summary>The boss's voice clips on a panel where he speaks.</summary>
+    public static void Voice(GameObject panel)
+    {
+        BossVoiceSpeak voice = panel.AddComponent<BossVoiceSpeak>();
+        voice.bossVoicesShort = Clips("BossShort1", "BossShort2");
+        voice.bossVoicesMedium = Clips("BossMedium1", "BossMedium2");
+        voice.bossVoicesLong = Clips("BossLong1", "BossLong2");
+    }
 }
