@@ -201,6 +201,7 @@ public static partial class Scenes
         car.carNo = model;
         car.gameObject.AddComponent<ManageCarDistance>();
         Child(car.gameObject, "Front").AddComponent<CarDetector>();
+        Child(car.gameObject, "GravitySphere").AddComponent<BoxCollider>();
         return car.gameObject;
     }
 

@@ -38,12 +38,11 @@ public class EnergyManager : MonoBehaviour
 
     private void refill()
     {
-        DateTime now = UnbiasedTime.Instance.Now();
         if (getDataHolder().energy >= GameData.MAX_ENERGY)
         {
-            writeTimer(now);
             return;
         }
+        DateTime now = UnbiasedTime.Instance.Now();
         DateTime timer = readTimer();
         int gained = (int)((now - timer).TotalSeconds / GameData.ENERGY_REFILL_SECONDS);
         if (gained > 0)

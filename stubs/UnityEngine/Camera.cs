@@ -12,10 +12,16 @@ namespace UnityEngine
         public Color backgroundColor = Color.black;
         public int cullingMask = -1;
 
+        private static Camera lastMain;
+
         public static Camera main
         {
             get
             {
+                if (lastMain != null && lastMain.enabled && lastMain.gameObject.activeInHierarchy && lastMain.CompareTag("MainCamera"))
+                {
+                    return lastMain;
+                }
                 Camera fallback = null;
                 foreach (Camera c in Object.FindObjectsOfType<Camera>())
                 {
@@ -25,6 +31,7 @@ namespace UnityEngine
                     }
                     if (c.CompareTag("MainCamera"))
                     {
+                        lastMain = c;
                         return c;
                     }
                     if (fallback == null)

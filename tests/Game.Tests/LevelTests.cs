@@ -194,7 +194,7 @@ public class LevelTests
         Layout.Enter(1, 5, () => Layout.TwoCars(), Prefs("energy", 5));
         Layout.Begin();
         Find<Victory>().loseGame();
-        Play.Seconds(2f);
+        Play.Until(() => Find<Popup>() != null, 10f);
         Assert.True(GameObject.Find("LosePanel").activeSelf);
         Assert.StartsWith("Lose", GameObject.Find("LosePanel/ZeroLose").GetComponent<Image>().sprite.name);
         Assert.Equal("MenuMusic", Find<MusicPlayer>().GetComponent<AudioSource>().clip.name);
