@@ -1,4 +1,4 @@
-// Job 13 of issue 5 (JOBS.md J9, J31): the school bus, the thief and police,
+// Job 13 of issue 5 (JOBS.md J9, J31): the school bus, the hospital's ambulance, the thief and police,
 // the chosen circle and beat-the-clock, each on a small layout in a level whose levels.xml stars hold
 // that condition beside MAX_TAP (won with no tap): three stars with the condition, two without it.
 using UnityEngine;
@@ -67,6 +67,37 @@ public class SpecialLevelTests
         Play.Frames(1);
         Assert.False(stops[0].activeSelf);
         Assert.Equal(stars, Stars(cars, 1, 24));
+    }
+
+    [Theory]
+    [InlineData(20f, 3)]
+    [InlineData(3f, 2)]
+    public void HospitalSpawnsTheAmbulanceWhichWinsItsStarBackBeforeItsTime(float finishTime, int stars)
+    {
+        CarMovement[] cars = null;
+        CarMovement ambulance = null;
+        Layout.Enter(2, 12, delegate
+        {
+            cars = Layout.TwoCars();
+            ambulance = Parked(GameData.CarType.AMBULANCE, cars[0].activeCircle);
+            ambulance.gameObject.AddComponent<Ambulance>().enabled = false;
+            GameObject cross = new GameObject("RedCross");
+            cross.tag = "Cross";
+            cross.AddComponent<MeshRenderer>();
+            Hospital hospital = ambulance.gameObject.AddComponent<Hospital>();
+            hospital.circle = cars[0].activeCircle;
+            hospital.spawnTime = 2f;
+            hospital.finishTime = finishTime;
+        });
+        Layout.Begin();
+        Assert.NotNull(Object.FindObjectOfType<CountdownText>());
+        Assert.False(ambulance.enabled);
+        Play.Until(() => ambulance.enabled, 3f);
+        Assert.True(GameObject.FindGameObjectWithTag("Cross").GetComponent<MeshRenderer>().enabled);
+        Assert.Equal(finishTime / 1.15f, ambulance.GetComponent<Ambulance>().getRemainingTime(), 1);
+        Play.Until(() => Object.FindObjectOfType<CountdownText>() == null, 20f);
+        Assert.Equal(stars == 3, ambulance.GetComponent<Ambulance>().getRemainingTime() > 0f);
+        Assert.Equal(stars, Stars(cars, 2, 12));
     }
 
     [Theory]

@@ -9,7 +9,7 @@ public class Ambulance : MonoBehaviour
     private float remainingTime;
     private bool running;
     private bool leftHospital;
-    private Hospital hospital;
+    private Vector3 hospital;
     private GameObject countdownText;
 
     public void initialize(float finishTime)
@@ -17,7 +17,8 @@ public class Ambulance : MonoBehaviour
         remainingTime = finishTime;
         running = true;
         leftHospital = false;
-        hospital = FindObjectOfType<Hospital>();
+        // Hospital sits on the ambulance itself (Hospital.cs): the hospital is where the ambulance starts
+        hospital = transform.position;
         countdownText = Instantiate(Resources.Load<GameObject>("CountdownText"));
         countdownText.GetComponent<CountdownText>().initialize(CountdownText.CountdownType.AMBULANCE, gameObject);
     }
@@ -34,7 +35,7 @@ public class Ambulance : MonoBehaviour
             return;
         }
         remainingTime -= Time.deltaTime;
-        float distance = Vector3.Distance(transform.position, hospital.transform.position);
+        float distance = Vector3.Distance(transform.position, hospital);
         if (distance > HOSPITAL_LEAVE_DISTANCE)
         {
             leftHospital = true;
