@@ -147,8 +147,55 @@ public class EnergyShopTests
     {
         ShopEnergy shop = OpenShop(2, 0, 3, 0);
         shop.clickWatchAds();
+        Play.Frames(1);
         Assert.Equal(13, PlayerPrefs.GetInt("energy"));
         Assert.Equal("13", shop.transform.Find("Monitor/Scoreboard/EnergyPart/Value").GetComponent<Text>().text);
+        Play.NoExceptions();
+    }
+
+    private static void WinLevel5()
+    {
+        CarMovement[] cars = null;
+        Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefs.SetInt("currentLevel", 4));
+        Layout.Begin();
+        Layout.Join(cars);
+        Play.Seconds(2f);
+        Assert.Equal(300, PlayerPrefs.GetInt("money"));
+    }
+
+    [Fact]
+    public void TheDoubleGoldVideoPaysTheLevelMoneyAgainThenGoesToTheMenuOrRestarts()
+    {
+        WinLevel5();
+        UnityEngine.Object.FindObjectOfType<PauseMenu>().nextLevel();
+        Play.Frames(1);
+        UnityEngine.Object.FindObjectOfType<Popup>().showVideoFor2XGold();
+        Play.Frames(3);
+        Assert.Equal(600, PlayerPrefs.GetInt("money"));
+        Assert.Equal("MainMenu", Play.Scene);
+
+        WinLevel5();
+        UnityEngine.Object.FindObjectOfType<PauseMenu>().restartGame();
+        Play.Frames(1);
+        UnityEngine.Object.FindObjectOfType<Popup>().showVideoFor2XGold();
+        Play.Frames(3);
+        Assert.Equal(600, PlayerPrefs.GetInt("money"));
+        Assert.Equal("world1_Level5", Play.Scene);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void TheMoreEnergyVideoOfTheLosePanelGivesTwelve()
+    {
+        Layout.Enter(1, 5, () => Layout.TwoCars(), () => PlayerPrefs.SetInt("energy", 5));
+        Layout.Begin();
+        UnityEngine.Object.FindObjectOfType<Victory>().loseGame();
+        Play.Until(() => UnityEngine.Object.FindObjectOfType<Popup>() != null, 10f);
+        Assert.Equal("Energy: 5", GameObject.Find("LosePanel/EnergyPanel/EnergyCount").GetComponent<Text>().text);
+        Assert.Matches(@"^\((10:00|9:5\d)\)$", GameObject.Find("LosePanel/EnergyPanel/EnergyTime").GetComponent<Text>().text);
+        UnityEngine.Object.FindObjectOfType<Popup>().showVideoForExtraEnergy();
+        Play.Frames(2);
+        Assert.Equal(17, PlayerPrefs.GetInt("energy"));
         Play.NoExceptions();
     }
 }

@@ -19,6 +19,8 @@ public class AdManager : MonoBehaviour
     private InterstitialAd interstitial;
     private AdType shownType;
     private bool rewardForRestart;
+    private bool resultPending;
+    private ShowResult result;
 
     public bool isReady()
     {
@@ -38,8 +40,20 @@ public class AdManager : MonoBehaviour
         rewardForRestart = true;
     }
 
+    // the ad service answers when the video ends; the reward is given on the next frame, after the caller's own steps
     private void handleShowResult(ShowResult result)
     {
+        this.result = result;
+        resultPending = true;
+    }
+
+    void Update()
+    {
+        if (!resultPending)
+        {
+            return;
+        }
+        resultPending = false;
         if (result == ShowResult.Finished)
         {
             if (shownType == AdType.DEFAULT_ENERGY)
