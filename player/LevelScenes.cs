@@ -28,18 +28,10 @@ public static partial class Scenes
         }
         int level = int.Parse(name.Substring(name.IndexOf("_Level") + 6));
 
-        Add<DataHolder>("DataHolder");
-        Add<PlaySounds>("Audio");
+        Services();
         Add<MusicPlayer>("MusicPlayer").musics = Clips("MenuMusic", "LevelMusic1", "LevelMusic2", "LevelMusic3");
-        Add<EnergyManager>("EnergyManager");
-        Add<AdManager>("AdManager");
-        Add<AnalyticsManager>("AnalyticsManager");
-        Add<CompleteAchievements>("CompleteAchievements");
 
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        camera.AddComponent<MotionBlur>();
+        MainCamera().gameObject.AddComponent<MotionBlur>();
         Add<RayCaster>("Main Camera");
         UfoCollect ufo = Prefab<UfoCollect>("Ufo");
         ufo.enabled = false;
@@ -159,8 +151,7 @@ public static partial class Scenes
     private static void CinematicScene(int world)
     {
         Add<PlaySounds>("Audio");
-        Make("Main Camera").tag = "MainCamera";
-        Make("Main Camera").AddComponent<Camera>();
+        MainCamera();
         Add<FadeInOut>("Canvas/BlackScreen");
         Add<ShowChosenCarCinematic>("Cinematic").carGalleryPrefab = CarGalleryPrefab();
         CinematicToLevel cinematic = Add<CinematicToLevel>("Cinematic");

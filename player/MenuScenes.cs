@@ -85,25 +85,6 @@ public static partial class Scenes
         credits.mask = Make("Canvas/Mask").AddComponent<UnityEngine.UI.Image>();
     }
 
-    private static Camera MainCamera()
-    {
-        GameObject camera = Make("Main Camera");
-        camera.tag = "MainCamera";
-        return camera.AddComponent<Camera>();
-    }
-
-    /// <summary>The scripts that hold the player's data and sounds, in every menu scene.</summary>
-    private static void Services()
-    {
-        Add<DataHolder>("DataHolder");
-        Add<PlaySounds>("Audio");
-        Add<EnergyManager>("EnergyManager");
-        Add<CompleteAchievements>("CompleteAchievements");
-        Add<AnalyticsManager>("AnalyticsManager");
-        Add<AdManager>("AdManager");
-        Add<Purchaser>("Purchaser");
-    }
-
     /// <summary>A menu panel that the scene holds hidden until its animation shows it.</summary>
     private static void Hidden(Component panel)
     {

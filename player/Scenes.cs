@@ -60,6 +60,25 @@ public static partial class Scenes
 
     // ---- the kit ----
 
+    private static Camera MainCamera()
+    {
+        GameObject camera = Make("Main Camera");
+        camera.tag = "MainCamera";
+        return camera.AddComponent<Camera>();
+    }
+
+    /// <summary>The scripts that hold the player's data and sounds, in every menu and level scene.</summary>
+    private static void Services()
+    {
+        Add<DataHolder>("DataHolder");
+        Add<PlaySounds>("Audio");
+        Add<EnergyManager>("EnergyManager");
+        Add<CompleteAchievements>("CompleteAchievements");
+        Add<AnalyticsManager>("AnalyticsManager");
+        Add<AdManager>("AdManager");
+        Add<Purchaser>("Purchaser");
+    }
+
     /// <summary>The object at a path ("A/B/C") from a root, made where missing.</summary>
     public static GameObject Make(string path)
     {

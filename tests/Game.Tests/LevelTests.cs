@@ -107,6 +107,9 @@ public class LevelTests
         Find<PauseMenu>().restartGame();
         Play.Frames(2);
         Assert.Equal(Popup.PopupType.NOT_ENOUGH_ENERGY, Find<Popup>().popupType);
+        Find<Popup>().destroyPopup();
+        Play.Frames(2);
+        Assert.Equal(1f, Find<ShopEnergy>().group2.alpha);
         Play.NoExceptions();
     }
 
