@@ -29,12 +29,12 @@ public class LevelTests
         ParseXML xml = Find<ParseXML>();
         Assert.Equal(xml.getStarName(Victory.VictoryConditions.MAX_TAP) + "6", TextOf("Canvas/PausePanel/StarPanel/Star2/Text"));
         Assert.Equal(xml.getStarName(Victory.VictoryConditions.BEFORE_TIME) + "60s", TextOf("Canvas/PausePanel/StarPanel/Star3/Text"));
-        Assert.True(Find<AdManager>().isBannerShown());
+        Assert.True(GoogleMobileAds.Api.BannerView.Last.IsShown);
 
         Input.PressKey(KeyCode.Escape);
         Play.Frames(1);
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(Find<AdManager>().isBannerShown());
+        Assert.False(GoogleMobileAds.Api.BannerView.Last.IsShown);
         Play.NoExceptions();
     }
 

@@ -111,11 +111,6 @@ public class AdManager : MonoBehaviour
         }
     }
 
-    public bool isBannerShown()
-    {
-        return bannerView != null && bannerView.IsShown;
-    }
-
     public void RequestAdmobInterstitial()
     {
         if (interstitial != null)

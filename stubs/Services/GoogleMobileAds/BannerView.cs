@@ -11,8 +11,12 @@ namespace GoogleMobileAds.Api
         private bool hidden;
         private bool destroyed;
 
+        // The banner created last, so that a test can see whether the game's banner shows.
+        public static BannerView Last { get; private set; }
+
         public BannerView(string adUnitId, AdSize size, AdPosition position)
         {
+            Last = this;
             description = "banner '" + adUnitId + "' (" + size + ", " + position + ")";
             UnityEngine.Debug.Log("AdMob: " + description + " created.");
         }
