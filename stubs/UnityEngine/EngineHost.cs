@@ -126,10 +126,12 @@ namespace UnityEngine
             }
         }
 
+        // by index over the live lists: a lookup copies nothing, and objects made during it are still seen
         internal static IEnumerable<GameObject> SceneObjects()
         {
-            foreach (GameObject g in objects.ToArray())
+            for (int i = 0; i < objects.Count; i++)
             {
+                GameObject g = objects[i];
                 if (!g.destroyed)
                 {
                     yield return g;
@@ -139,8 +141,9 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindAll(Type type)
         {
-            foreach (GameObject g in objects.ToArray())
+            for (int i = 0; i < objects.Count; i++)
             {
+                GameObject g = objects[i];
                 if (!g.activeInHierarchy)
                 {
                     continue;
@@ -150,8 +153,9 @@ namespace UnityEngine
                     yield return g;
                     continue;
                 }
-                foreach (Component c in g.components.ToArray())
+                for (int j = 0; j < g.components.Count; j++)
                 {
+                    Component c = g.components[j];
                     if (!c.destroyed && type.IsInstanceOfType(c))
                     {
                         yield return c;
