@@ -12,10 +12,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
 
-        public bool isLoaded
-        {
-            get { return true; }
-        }
     }
 
     public static class SceneManager

@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class MaskableGraphic : Graphic
@@ -20,11 +19,9 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture;
     }
 }

@@ -1,6 +1,4 @@
-// Stand-ins for UnityEngine.UI selectables and layout: buttons keep their interactable state and listeners.
-using System.Collections.Generic;
-
+// Stand-ins for UnityEngine.UI selectables and layout: buttons keep their interactable state.
 namespace UnityEngine.UI
 {
     public class Selectable : Behaviour
@@ -10,30 +8,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public readonly ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        public class ButtonClickedEvent
-        {
-            private readonly List<System.Action> listeners = new List<System.Action>();
-
-            public void AddListener(System.Action call)
-            {
-                listeners.Add(call);
-            }
-
-            public void RemoveAllListeners()
-            {
-                listeners.Clear();
-            }
-
-            public void Invoke()
-            {
-                foreach (System.Action call in listeners.ToArray())
-                {
-                    call();
-                }
-            }
-        }
     }
 
     public class CanvasScaler : Behaviour

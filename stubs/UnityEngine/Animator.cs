@@ -10,10 +10,6 @@ namespace UnityEngine
         public float normalizedTime;
         public string stateName;
 
-        public bool IsName(string name)
-        {
-            return stateName == name;
-        }
     }
 
     public class Animator : Behaviour
@@ -47,11 +43,6 @@ namespace UnityEngine
             parameters[name] = true;
         }
 
-        public void ResetTrigger(string name)
-        {
-            parameters[name] = false;
-        }
-
         public void SetBool(string name, bool value)
         {
             parameters[name] = value;
@@ -77,12 +68,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            object v;
-            return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

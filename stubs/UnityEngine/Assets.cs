@@ -1,4 +1,4 @@
-// Stand-ins for Unity's asset types: text, sprites, clips, textures, meshes, shaders, materials.
+// Stand-ins for Unity's asset types: text, sprites, clips, shaders, materials.
 // There is no renderer: an asset only keeps the state the code sets.
 using System.Collections.Generic;
 
@@ -29,27 +29,10 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
-    }
-
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
-    }
-
-    public class Mesh : Object
-    {
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
     }
 
     public class Material : Object
@@ -57,7 +40,6 @@ namespace UnityEngine
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Color color = Color.white;
         public Shader shader;
-        public Texture mainTexture;
 
         public Material(Shader shader)
         {
@@ -68,7 +50,6 @@ namespace UnityEngine
         {
             color = source.color;
             shader = source.shader;
-            mainTexture = source.mainTexture;
             foreach (KeyValuePair<string, float> pair in source.floats)
             {
                 floats[pair.Key] = pair.Value;
@@ -87,9 +68,5 @@ namespace UnityEngine
             return floats.TryGetValue(propertyName, out v) ? v : 0f;
         }
 
-        public void SetColor(string propertyName, Color value)
-        {
-            color = value;
-        }
     }
 }

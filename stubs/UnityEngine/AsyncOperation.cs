@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         internal readonly string sceneName;
         public bool allowSceneActivation = true;
-        public int priority;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
 

@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool mute;
-        public bool loop;
-        public bool playOnAwake = true;
         public float time;
         public bool isPlaying { get; private set; }
         public readonly List<AudioClip> Played = new List<AudioClip>();
@@ -36,14 +33,6 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public void Pause()
-        {
-            isPlaying = false;
-        }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-    }
 }

@@ -6,11 +6,8 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
 
         private static Camera lastMain;
 
@@ -76,12 +73,6 @@ namespace UnityEngine
             return new Vector3(x, y, local.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 s = WorldToScreenPoint(position);
-            return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float h = HalfHeight(position.z);
@@ -93,11 +84,6 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
         }
 
         public Ray ScreenPointToRay(Vector3 position)

@@ -117,11 +117,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && gameObject.activeInHierarchy; }
-        }
-
         internal void SetEnabledSilently(bool value)
         {
             isEnabled = value;

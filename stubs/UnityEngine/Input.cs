@@ -29,24 +29,9 @@ namespace UnityEngine
             return up[button];
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keysHeld.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return keysUp.Contains(key);
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return keysDown.Count > 0 || down[0] || down[1] || down[2]; }
         }
 
         /// <summary>Host side: presses a mouse button for the next frame (down, then held).</summary>

@@ -98,19 +98,9 @@ namespace UnityEngine
             EngineHost.StopCoroutines(this, methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineHost.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineHost.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineHost.AddInvoke(this, methodName, time, repeatRate);
         }
 
         public void CancelInvoke()
@@ -128,9 +118,5 @@ namespace UnityEngine
             return EngineHost.IsInvoking(this, methodName);
         }
 
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

@@ -21,22 +21,13 @@ namespace UnityEngine
     {
         public RigidbodyConstraints constraints;
         public bool detectCollisions = true;
-        public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1f;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
 
-        public void AddForce(Vector3 force)
-        {
-            velocity += force / mass;
-        }
     }
 
     public abstract class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Rigidbody attachedRigidbody
         {
@@ -174,7 +165,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
 
         public Collision(Collider other, params ContactPoint[] contacts)
         {
@@ -241,10 +231,6 @@ namespace UnityEngine
             return System.Array.IndexOf(names, layerName);
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
-        }
     }
 
     public static class Physics

@@ -46,11 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public static string FilePath
-        {
-            get { return filePath; }
-        }
-
         private static string Escape(string s)
         {
             return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");

@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         private static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         public static float value
         {
             get { return (float)generator.NextDouble(); }

@@ -49,31 +49,19 @@ namespace UnityEngine
     {
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-    }
-
-    public class LineRenderer : Renderer
-    {
-    }
-
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class MeshFilter : Component
     {
-        public Mesh mesh;
-        public Mesh sharedMesh;
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1f;
-        public float range = 10f;
         public Color color = Color.white;
     }
 
@@ -86,8 +74,6 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public int sortingOrder;
-        public bool overrideSorting;
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi = 320f;
 
         public static void SetResolution(int newWidth, int newHeight, bool fullscreen)
         {

@@ -8,17 +8,11 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float maximumDeltaTime = 0.3333333f;
-
-        public static float fixedTime
-        {
-            get { return time; }
-        }
 
         public static float timeScale
         {
@@ -32,7 +26,6 @@ namespace UnityEngine
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
             realtimeSinceStartup = 0f;
             timeSinceLevelLoad = 0f;
             frameCount = 0;
@@ -46,7 +39,6 @@ namespace UnityEngine
             deltaTime = Mathf.Min(realDelta, maximumDeltaTime) * scale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
-            unscaledTime += realDelta;
             realtimeSinceStartup += realDelta;
         }
 
