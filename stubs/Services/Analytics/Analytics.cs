@@ -10,9 +10,6 @@ namespace UnityEngine.Analytics
 {
     public static class Analytics
     {
-        // Unity Analytics accepts at most 10 parameters in one custom event.
-        private const int MaxParameters = 10;
-
         private static readonly List<(string Name, IReadOnlyDictionary<string, object> Payload)> sentEvents =
             new List<(string Name, IReadOnlyDictionary<string, object> Payload)>();
 
@@ -22,20 +19,9 @@ namespace UnityEngine.Analytics
 
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (string.IsNullOrEmpty(customEventName))
-            {
-                Debug.Log("Analytics: custom event without a name rejected.");
-                return AnalyticsResult.InvalidData;
-            }
             Dictionary<string, object> payload = eventData == null
                 ? new Dictionary<string, object>()
                 : new Dictionary<string, object>(eventData);
-            if (payload.Count > MaxParameters)
-            {
-                Debug.Log("Analytics: custom event '" + customEventName + "' rejected: " + payload.Count
-                    + " parameters, at most " + MaxParameters + ".");
-                return AnalyticsResult.TooManyItems;
-            }
             sentEvents.Add((customEventName, new ReadOnlyDictionary<string, object>(payload)));
             Debug.Log("Analytics: custom event '" + customEventName + "' " + Describe(payload));
             return AnalyticsResult.Ok;

@@ -1,6 +1,5 @@
 // Stand-in for Google Mobile Ads (AdMob, GoogleMobileAds.Api): a banner that draws nothing but keeps its state.
 // As with AdMob, a loaded banner shows unless it was hidden; a destroyed one does nothing more.
-using System;
 
 namespace GoogleMobileAds.Api
 {
@@ -29,10 +28,6 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (request == null)
-            {
-                throw new ArgumentNullException(nameof(request));
-            }
             if (destroyed)
             {
                 UnityEngine.Debug.Log("AdMob: " + description + " is destroyed; LoadAd ignored.");

@@ -1,6 +1,5 @@
 // Stand-in for Google Mobile Ads (AdMob, GoogleMobileAds.Api): a full-screen ad that shows nothing.
 // As with AdMob, a loaded interstitial is used up by Show and must be loaded again.
-using System;
 
 namespace GoogleMobileAds.Api
 {
@@ -17,10 +16,6 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (request == null)
-            {
-                throw new ArgumentNullException(nameof(request));
-            }
             if (destroyed)
             {
                 UnityEngine.Debug.Log("AdMob: interstitial '" + adUnitId + "' is destroyed; LoadAd ignored.");

@@ -1,5 +1,4 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): collects the products the game wants to sell.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
@@ -19,20 +18,12 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(IPurchasingModule module)
         {
-            if (module == null)
-            {
-                throw new ArgumentNullException(nameof(module));
-            }
             return new ConfigurationBuilder();
         }
 
         // As in Unity IAP, a product id is added once; a second AddProduct with the same id is ignored.
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (string.IsNullOrEmpty(id))
-            {
-                throw new ArgumentException("A product needs an id.", nameof(id));
-            }
             foreach (ProductDefinition existing in products)
             {
                 if (existing.id == id)

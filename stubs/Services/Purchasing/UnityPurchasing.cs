@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): starts the store. Initialisation answers at once with the
 // added products; purchases are answered unpaid unless a test approves the next one.
-using System;
 
 namespace UnityEngine.Purchasing
 {
@@ -12,14 +11,6 @@ namespace UnityEngine.Purchasing
         // A new initialisation drops an approval that no purchase used.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (listener == null)
-            {
-                throw new ArgumentNullException(nameof(listener));
-            }
-            if (builder == null)
-            {
-                throw new ArgumentNullException(nameof(builder));
-            }
             approveNextPurchase = false;
             ProductCollection products = new ProductCollection(builder.Products);
             if (products.Count == 0)
