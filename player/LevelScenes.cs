@@ -135,6 +135,10 @@ public static partial class Scenes
             voice.bossVoicesMedium = Clips("BossMedium1");
             voice.bossVoicesLong = Clips("BossLong1");
             Component tutorial = Fill(Make(script).AddComponent(type));
+            if (tutorial is TutorialLevel13 || tutorial is TutorialLevel14 || tutorial is TutorialLevel21)
+            {
+                Hidden(Make("Canvas/PowerupPopup").transform);
+            }
             if (tutorial is TutorialLevel2)
             {
                 ((TutorialLevel2)tutorial).speedButton = Make("Canvas/SpeedButton").transform;
@@ -184,15 +188,21 @@ public static partial class Scenes
         return gallery;
     }
 
-    /// <summary>A car: CarMovement and ManageCarDistance, the CarDetector on its "Front"; the rest is made on lookup.</summary>
+    /// <summary>A car: CarMovement and ManageCarDistance, its tagged "Front" (with the CarDetector and its
+    /// explosion) and "Back" colliders, the lifter's sphere around it; the rest is made on lookup.</summary>
     public static GameObject CarPrefab(GameData.CarType type, int model)
     {
         CarMovement car = Prefab<CarMovement>("Car_" + type + "_" + (model + 1));
         car.carType = type;
         car.carNo = model;
         car.gameObject.AddComponent<ManageCarDistance>();
-        Child(car.gameObject, "Front").AddComponent<CarDetector>();
-        Child(car.gameObject, "GravitySphere").AddComponent<BoxCollider>();
+        GameObject front = Child(car.gameObject, "Front");
+        front.tag = "Front";
+        front.AddComponent<CapsuleCollider>();
+        front.AddComponent<CarDetector>().explosion = Prefab("Explosion");
+        Child(car.gameObject, "Back").tag = "Back";
+        Child(car.gameObject, "Back").AddComponent<BoxCollider>();
+        Child(car.gameObject, "GravitySphere").AddComponent<BoxCollider>().size = Vector3.one * 3f;
         return car.gameObject;
     }
 

@@ -178,7 +178,7 @@ public static class GameData
             case CarType.SCHOOL_BUS:
                 return 3.5f;
             case CarType.THIEF:
-                return 4.25f;
+                return 5.0f;
             case CarType.AMBULANCE:
                 return 4.5f;
             default:

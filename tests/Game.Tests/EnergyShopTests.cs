@@ -158,7 +158,7 @@ public class EnergyShopTests
         CarMovement[] cars = null;
         Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefs.SetInt("currentLevel", 4));
         Layout.Begin();
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
         Assert.Equal(300, PlayerPrefs.GetInt("money"));
     }

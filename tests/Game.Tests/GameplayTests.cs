@@ -144,14 +144,40 @@ public class GameplayTests
     }
 
     [Fact]
-    public void ALostLevelStopsItsTramsAndTheBlackScreenFades()
+    public void OnlyACarAsFastAsTheOneAheadJoinsItAndAConvoyNeverCrashesIntoItself()
+    {
+        CarMovement[] cars = null;
+        CarMovement slow = null;
+        Layout.Enter(1, 5, () =>
+        {
+            cars = Layout.TwoCars();
+            slow = Layout.Car(GameData.CarType.SLOW, 0, cars[0].activeCircle, 300f);
+        });
+        Layout.Begin();
+        Layout.RunInto(slow, cars[0]);
+        Assert.Null(slow.getNextCar());
+
+        Layout.RunInto(cars[0], cars[1]);
+        Layout.Hit(cars[1], cars[0].transform.Find("Front").GetComponent<CapsuleCollider>());
+        Play.Seconds(1f);
+        Assert.Same(cars[1], cars[0].getNextCar());
+        Assert.Equal("2/3", GameObject.Find("ConvoyText").GetComponent<Text>().text);
+        Assert.False(Object.FindObjectOfType<Victory>().hasGameFinished());
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void ACrashIntoATramLosesAndStopsItAndTheBlackScreenFades()
     {
         TramMove tram = null;
+        CarMovement car = null;
         Layout.Enter(1, 5, () =>
         {
             Crossing(false);
-            CarOnA(120f);
+            car = CarOnA(120f);
             tram = new GameObject("Tram").AddComponent<TramMove>();
+            tram.tag = "Tram";
+            tram.gameObject.AddComponent<BoxCollider>();
             tram.waypoints = new[] { new GameObject("RailA").transform, new GameObject("RailB").transform };
             tram.waypoints[1].position = new Vector3(50f, 0f, 0f);
         });
@@ -163,7 +189,9 @@ public class GameplayTests
         Play.Seconds(1f);
         Assert.True(tram.transform.position.x > x);
 
-        Object.FindObjectOfType<Victory>().loseGame();
+        Layout.Hit(car, tram.GetComponent<BoxCollider>());
+        Assert.True(Object.FindObjectOfType<Victory>().hasGameFinished());
+        Assert.True(Play.Exists("Explosion(Clone)"));
         x = tram.transform.position.x;
         Play.Seconds(1f);
         Assert.Equal(x, tram.transform.position.x);

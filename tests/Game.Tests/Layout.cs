@@ -71,13 +71,15 @@ public static class Layout
         return new[] { Car(GameData.CarType.AVERAGE, 0, circle, 90f), Car(GameData.CarType.AVERAGE, 1, circle, 200f) };
     }
 
-    /// <summary>The cars join one convoy, each behind the next.</summary>
-    public static void Join(params CarMovement[] cars)
+    /// <summary>What physics sends when a car's "Front" touches a collider: the contact message to its CarDetector.</summary>
+    public static void Hit(CarMovement car, Collider other)
     {
-        for (int i = 0; i + 1 < cars.Length; i++)
-        {
-            cars[i].setNextCar(cars[i + 1]);
-            cars[i + 1].setPreviousCar(cars[i]);
-        }
+        car.transform.Find("Front").SendMessage("OnCollisionEnter", new Collision(other, new ContactPoint { point = other.transform.position }));
+    }
+
+    /// <summary>The car's front runs into the back of the car ahead.</summary>
+    public static void RunInto(CarMovement car, CarMovement ahead)
+    {
+        Hit(car, ahead.transform.Find("Back").GetComponent<BoxCollider>());
     }
 }

@@ -45,9 +45,10 @@ public class LevelTests
         Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefs.SetInt("currentLevel", 4));
         Layout.Begin();
         int events = UnityEngine.Analytics.Analytics.SentEvents.Count;
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
 
+        Assert.Equal("2/2", TextOf("ConvoyText"));
         Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[4]);
         Assert.Equal(300, PlayerPrefs.GetInt("money"));
         Assert.Equal(5, PlayerPrefs.GetInt("currentLevel"));
@@ -82,7 +83,7 @@ public class LevelTests
         CarMovement[] cars = null;
         Layout.Enter(1, level, () => cars = Layout.TwoCars(), beforeBoot);
         Layout.Begin();
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
         return cars;
     }
@@ -192,11 +193,14 @@ public class LevelTests
     }
 
     [Fact]
-    public void CrashShowsLosePanelMenuMusicAndMoreEnergyAtFive()
+    public void HeadOnCrashExplodesShowsLosePanelMenuMusicAndMoreEnergyAtFive()
     {
-        Layout.Enter(1, 5, () => Layout.TwoCars(), Prefs("energy", 5));
+        CarMovement[] cars = null;
+        Layout.Enter(1, 5, () => cars = Layout.TwoCars(), Prefs("energy", 5));
         Layout.Begin();
-        Find<Victory>().loseGame();
+        Layout.Hit(cars[0], cars[1].transform.Find("Front").GetComponent<CapsuleCollider>());
+        Assert.True(Play.Exists("Explosion(Clone)"));
+        Assert.True(Find<Victory>().hasGameFinished());
         Play.Until(() => Find<Popup>() != null, 10f);
         Assert.True(GameObject.Find("LosePanel").activeSelf);
         Assert.StartsWith("Lose", GameObject.Find("LosePanel/ZeroLose").GetComponent<Image>().sprite.name);
@@ -227,7 +231,10 @@ public class LevelTests
     public void SlowerTutorialGrantsThreeOnFirstPlayAndTakesThemBackWhenLeft()
     {
         Layout.Enter(1, 14, () => Layout.TwoCars());
-        Play.Seconds(1f);
+        CanvasGroup popup = GameObject.Find("PowerupPopup").GetComponent<CanvasGroup>();
+        Assert.Equal(0f, popup.alpha);
+        Play.Seconds(3f);
+        Assert.Equal(1f, popup.alpha);
         Assert.Equal(3, PlayerPrefs.GetInt("slowers"));
         Find<PauseMenu>().returnMainMenu(false);
         Play.Frames(2);
@@ -275,7 +282,7 @@ public class LevelTests
             cars = new[] { Layout.Car(GameData.CarType.AVERAGE, 2, circle, 90f), Layout.Car(GameData.CarType.AVERAGE, 3, circle, 200f) };
         });
         Layout.Begin();
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Until(() => PlayerPrefsX.GetIntArray("abductedCarsAverage")[3] == 0, 20f);
         Play.Until(() => PlayerPrefsX.GetIntArray("abductedCarsAverage")[2] == 0, 20f);
         Play.NoExceptions();
@@ -328,7 +335,7 @@ public class LevelTests
         Assert.NotNull(Find<CountdownText>());
         Play.Until(() => PlayerPrefs.GetInt("totalPizzas") == 1, 30f);
         Play.Seconds(2f);
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
         Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[15]);
         Play.NoExceptions();

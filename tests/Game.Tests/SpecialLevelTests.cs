@@ -19,7 +19,7 @@ public class SpecialLevelTests
     /// <summary>Joins the two average cars: the convoy completes and the level's stars are saved.</summary>
     private static int Stars(CarMovement[] cars, int world, int level)
     {
-        Layout.Join(cars);
+        Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
         Play.NoExceptions();
         return PlayerPrefsX.GetIntArray("stars")[(world - 1) * 30 + level - 1];
@@ -118,7 +118,7 @@ public class SpecialLevelTests
         Layout.Begin();
         if (caught)
         {
-            Layout.Join(thief, police);
+            Layout.RunInto(thief, police);
         }
         Assert.Equal(stars, Stars(cars, 2, 2));
     }
