@@ -157,6 +157,7 @@ public class EnergyShopTests
     {
         CarMovement[] cars = null;
         Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefs.SetInt("currentLevel", 4));
+        cars = Layout.Live(cars);
         Layout.Begin();
         Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);

@@ -99,6 +99,7 @@ public class GameplayTests
     {
         CarMovement turning = null;
         Layout.Enter(1, 5, () => { Crossing(true); turning = CarOnA(120f); });
+        turning = Layout.Live(turning)[0];
         Layout.Begin();
         Play.Until(() => turning.activeCircle == circleB, 5f);
         Assert.Same(switches[0].gameObject, turning.getLastSwitch());
@@ -108,6 +109,7 @@ public class GameplayTests
 
         CarMovement staying = null;
         Layout.Enter(1, 5, () => { Crossing(false); staying = CarOnA(120f); });
+        staying = Layout.Live(staying)[0];
         Layout.Begin();
         Play.Seconds(8f);
         Assert.Same(circleA, staying.activeCircle);
@@ -120,6 +122,7 @@ public class GameplayTests
     {
         CarMovement car = null;
         Layout.Enter(1, 12, () => { Crossing(false); car = CarOnA(120f); }, () => PlayerPrefs.SetInt("lifters", 1));
+        car = Layout.Live(car)[0];
         Layout.Begin();
         GravityButton lifter = Object.FindObjectOfType<GravityButton>();
         ParseXML xml = Object.FindObjectOfType<ParseXML>();
@@ -153,6 +156,8 @@ public class GameplayTests
             cars = Layout.TwoCars();
             slow = Layout.Car(GameData.CarType.SLOW, 0, cars[0].activeCircle, 300f);
         });
+        cars = Layout.Live(cars);
+        slow = Layout.Live(slow)[0];
         Layout.Begin();
         Layout.RunInto(slow, cars[0]);
         Assert.Null(slow.getNextCar());
@@ -181,6 +186,7 @@ public class GameplayTests
             tram.waypoints = new[] { new GameObject("RailA").transform, new GameObject("RailB").transform };
             tram.waypoints[1].position = new Vector3(50f, 0f, 0f);
         });
+        car = Layout.Live(car)[0];
         RawImage black = GameObject.Find("Canvas/BlackScreen").GetComponent<RawImage>();
         Assert.True(black.color.a > 0.9f);
         Layout.Begin();

@@ -1,6 +1,8 @@
 // A level's small layout for tests: circles with a switch point and cars, built into the level scene's own build
 // (after the level's scripts, before any Awake), so that Awake and Start run in a scene's order.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -15,6 +17,19 @@ public static class Layout
 
     public static void Load(string scene, int world, int level, Action layout)
     {
+        Into(scene, layout);
+        PassMenuValues pass = UnityEngine.Object.FindObjectOfType<PassMenuValues>();
+        pass.passWorldNo(world);
+        pass.setLevelNo(level);
+        PlayerPrefs.SetInt("lastPlayedWorld", world);
+        PlayerPrefs.SetInt("lastPlayedLevel", level);
+        SceneManager.LoadScene(scene);
+        Play.Frames(2);
+    }
+
+    /// <summary>The layout is built into the scene whenever it loads.</summary>
+    public static void Into(string scene, Action layout)
+    {
         EngineHost.SceneBuilder = delegate (string name)
         {
             Scenes.Build(name);
@@ -23,13 +38,13 @@ public static class Layout
                 layout();
             }
         };
-        PassMenuValues pass = UnityEngine.Object.FindObjectOfType<PassMenuValues>();
-        pass.passWorldNo(world);
-        pass.setLevelNo(level);
-        PlayerPrefs.SetInt("lastPlayedWorld", world);
-        PlayerPrefs.SetInt("lastPlayedLevel", level);
-        SceneManager.LoadScene(scene);
-        Play.Frames(2);
+    }
+
+    /// <summary>The level's cars where the layout put these: at its Start, Objects swaps the chosen models in.</summary>
+    public static CarMovement[] Live(params CarMovement[] cars)
+    {
+        List<CarMovement> level = UnityEngine.Object.FindObjectOfType<Objects>().getCars();
+        return Array.ConvertAll(cars, c => c != null ? c : level.OrderBy(n => Vector3.Distance(n.transform.position, c.transform.position)).First());
     }
 
     /// <summary>The first tap once the black screen has faded: the level runs at full speed.</summary>

@@ -43,6 +43,7 @@ public class LevelTests
     {
         CarMovement[] cars = null;
         Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefs.SetInt("currentLevel", 4));
+        cars = Layout.Live(cars);
         Layout.Begin();
         int events = UnityEngine.Analytics.Analytics.SentEvents.Count;
         Layout.RunInto(cars[0], cars[1]);
@@ -82,6 +83,7 @@ public class LevelTests
     {
         CarMovement[] cars = null;
         Layout.Enter(1, level, () => cars = Layout.TwoCars(), beforeBoot);
+        cars = Layout.Live(cars);
         Layout.Begin();
         Layout.RunInto(cars[0], cars[1]);
         Play.Seconds(2f);
@@ -197,6 +199,7 @@ public class LevelTests
     {
         CarMovement[] cars = null;
         Layout.Enter(1, 5, () => cars = Layout.TwoCars(), Prefs("energy", 5));
+        cars = Layout.Live(cars);
         Layout.Begin();
         Layout.Hit(cars[0], cars[1].transform.Find("Front").GetComponent<CapsuleCollider>());
         Assert.True(Play.Exists("Explosion(Clone)"));
@@ -276,11 +279,9 @@ public class LevelTests
     public void UfoAbductingALockedModelUnlocksIt()
     {
         CarMovement[] cars = null;
-        Layout.Enter(1, 5, delegate
-        {
-            GameObject circle = Layout.Circle(Vector3.zero, 5f);
-            cars = new[] { Layout.Car(GameData.CarType.AVERAGE, 2, circle, 90f), Layout.Car(GameData.CarType.AVERAGE, 3, circle, 200f) };
-        });
+        // the level's two average slots hold models 2 and 3, both still locked
+        Layout.Enter(1, 5, () => cars = Layout.TwoCars(), () => PlayerPrefsX.SetIntArray("chosenAverageCars", new[] { 2, 3, 0, 0, 0, 0 }));
+        cars = Layout.Live(cars);
         Layout.Begin();
         Layout.RunInto(cars[0], cars[1]);
         Play.Until(() => PlayerPrefsX.GetIntArray("abductedCarsAverage")[3] == 0, 20f);
@@ -330,7 +331,8 @@ public class LevelTests
             store.spawnTime = 2f;
             store.destinations = new[] { house };
             store.destinationTimes = new[] { 60f };
-        }, () => PlayerPrefsX.SetIntArray("chosenAverageCars", new[] { -1, -1, -1, -1, -1, -1 }));
+        });
+        cars = Layout.Live(cars);
         Layout.Begin();
         Assert.NotNull(Find<CountdownText>());
         Play.Until(() => PlayerPrefs.GetInt("totalPizzas") == 1, 30f);

@@ -254,6 +254,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void AnAverageModelChosenInThePrelevelDrivesInTheLevel()
+    {
+        ToPoweredMenu(() => PlayerPrefsX.SetIntArray("abductedCarsAverage", new[] { 0, -1, 2, -1, -1, -1 }));
+        OpenLevelList();
+        OpenPrelevel(2).clickCarChangeArrowRight(0);
+        Assert.Equal(2, PlayerPrefsX.GetIntArray("chosenAverageCars")[0]);
+        Layout.Into("world1_Level2", () => Layout.TwoCars());
+        Object.FindObjectOfType<Prelevel>().loadLevel();
+        Play.Frames(2);
+        Assert.Equal(new[] { "Car_AVERAGE_1(Clone)", "Car_AVERAGE_3(Clone)" }, Object.FindObjectOfType<Objects>().getCars().Select(c => c.name).OrderBy(n => n));
+        Play.NoExceptions();
+    }
+
+    [Fact]
     public void PrelevelPopupsGiftCarStatisticsRateBoxAndBossReward()
     {
         ToPoweredMenu(() =>

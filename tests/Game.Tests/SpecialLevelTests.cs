@@ -51,6 +51,7 @@ public class SpecialLevelTests
             school.spawnTime = 3f;
             school.maxNumberOfStudents = 2;
         });
+        cars = Layout.Live(cars);
         Layout.Begin();
         Assert.NotNull(Object.FindObjectOfType<CountdownText>());
         Assert.False(bus.enabled);
@@ -89,6 +90,7 @@ public class SpecialLevelTests
             hospital.spawnTime = 2f;
             hospital.finishTime = finishTime;
         });
+        cars = Layout.Live(cars);
         Layout.Begin();
         Assert.NotNull(Object.FindObjectOfType<CountdownText>());
         Assert.False(ambulance.enabled);
@@ -115,6 +117,7 @@ public class SpecialLevelTests
             thief.name = "Car_Special_Thief";
             police = Layout.Car(GameData.CarType.POLICE, 0, cars[0].activeCircle, 330f);
         });
+        cars = Layout.Live(cars);
         Layout.Begin();
         if (caught)
         {
@@ -137,6 +140,7 @@ public class SpecialLevelTests
                 Object.FindObjectOfType<Victory>().winCircle = Layout.Circle(new Vector3(20f, 0f, 0f), 5f);
             }
         });
+        cars = Layout.Live(cars);
         GameObject holo = GameObject.Find("HoloroadSmall(Clone)");
         Assert.Equal(Object.FindObjectOfType<Victory>().winCircle.transform.position.x, holo.transform.position.x);
         Layout.Begin();
@@ -150,6 +154,7 @@ public class SpecialLevelTests
     {
         CarMovement[] cars = null;
         Layout.Enter(2, 1, () => cars = Layout.TwoCars());
+        cars = Layout.Live(cars);
         Layout.Begin();
         Text timer = GameObject.Find("Canvas/TimerText").GetComponent<Text>();
         Assert.True(timer.enabled);

@@ -207,7 +207,7 @@ public class Objects : MonoBehaviour
                 slowIndex++;
                 slowCarList.Add(cars[i].gameObject);
             }
-            else if (cars[i].carType == GameData.CarType.PIZZA)
+            else if (cars[i].carType == GameData.CarType.AVERAGE)
             {
                 averageIndex++;
                 averageCarList.Add(cars[i].gameObject);
