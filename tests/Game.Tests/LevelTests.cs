@@ -306,6 +306,7 @@ public class LevelTests
         Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[level - 1]);
         Assert.Equal(money, PlayerPrefs.GetInt("money"));
         Assert.Equal(nextCurrentLevel, PlayerPrefs.GetInt("currentLevel"));
+        Assert.Equal((saved, GPGSIds.leaderboard_leaderboard), GooglePlayGames.PlayGamesPlatform.ReportedScores.Last());
         Play.NoExceptions();
     }
 

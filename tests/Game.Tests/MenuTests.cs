@@ -351,6 +351,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void SoundOffStaysOffAfterARestartInTheLevel()
+    {
+        Layout.Enter(1, 5, () => Layout.TwoCars(), delegate
+        {
+            Play.Until(() => Play.Scene == "MainMenu", 10f);
+            Play.Frames(2);
+            Object.FindObjectOfType<OptionsMenu>().changeSFX();
+        });
+        Assert.Equal(0f, GameObject.Find("Audio/Sound").GetComponent<AudioSource>().volume);
+        Assert.Equal(0f, GameObject.Find("Audio/Loop").GetComponent<AudioSource>().volume);
+        Play.NoExceptions();
+    }
+
+    [Fact]
     public void CreditsSpeedToggleAndBackToMainMenu()
     {
         ToPoweredMenu();

@@ -119,6 +119,8 @@ public class PlaySounds : MonoBehaviour {
         sounds[(int)GameData.SoundType.SOUND_AUTO_ABDUCT] = soundAutoAbduct;
         sounds[(int)GameData.SoundType.SOUND_WATER_SPLASH] = soundWaterSplash;
         sounds[(int)GameData.SoundType.SOUND_LIFTER_CAR_SELECTION] = soundLifterCarSelection;
+
+        changeSoundVolume(PlayerPrefs.GetFloat("sound", 1f));
     }
 	
 

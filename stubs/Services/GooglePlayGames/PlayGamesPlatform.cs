@@ -1,6 +1,7 @@
 // Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): the player is never signed in, so
 // scores are written to the log and reported as not sent.
 using System;
+using System.Collections.Generic;
 
 namespace GooglePlayGames
 {
@@ -13,6 +14,9 @@ namespace GooglePlayGames
         }
 
         public static bool DebugLogEnabled { get; set; }
+
+        // Every score reported so far, in order (for tests to read).
+        public static List<(long Score, string Board)> ReportedScores { get; } = new List<(long Score, string Board)>();
 
         public static PlayGamesPlatform Instance
         {
@@ -28,6 +32,7 @@ namespace GooglePlayGames
         // Answers at once (synchronously) with false: not signed in.
         public void ReportScore(long score, string board, Action<bool> callback)
         {
+            ReportedScores.Add((score, board));
             UnityEngine.Debug.Log("Google Play Games: score " + score + " for leaderboard '" + board
                 + "' not sent (not signed in).");
             if (callback != null)
