@@ -13,7 +13,10 @@ public static partial class Scenes
         Add<MusicPlayer>("MusicPlayer").musics = Clips("MenuMusic", "LevelMusic1", "LevelMusic2", "LevelMusic3");
 
         MainMenu menu = Add<MainMenu>("MainMenu");
-        Add<RemoteSettingsManager>("MainMenu");
+        RemoteSettingsComponent remote = Add<RemoteSettingsComponent>("MainMenu");
+        remote.target = Add<RemoteSettingsManager>("MainMenu");
+        remote.fields = new[] { "remoteEnergyGift", "doubleGoldMinLevel" };
+        Hidden(Make("MainMenu/ClaimButton").transform);
         menu.fingerMenu = Make("MainMenu/FingerMenu");
         menu.fingerMenu.SetActive(false);
         menu.zeroPoses = Sprites("ZeroWorried", "ZeroDetermined", "ZeroHappySide", "ZeroHappyStraight");

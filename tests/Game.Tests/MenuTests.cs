@@ -1,5 +1,6 @@
 // The menu jobs, driven through the player's scenes as their buttons and animation events would drive them.
 using System;
+using System.IO;
 using System.Linq;
 using PaperPlaneTools;
 using UnityEngine;
@@ -447,21 +448,33 @@ public class MenuTests
     }
 
     [Fact]
-    public void ClaimBubbleGivesTheEnergyOrCreditsAndHides()
+    public void RemoteGiftShowsTheClaimBubbleWhoseEnergyIsGivenOnce()
     {
-        MainMenu menu = ToPoweredMenu();
-        menu.showClaimWindow(0, 3);
-        Assert.Equal(Xml.getStandardPopupTexts()[22].Replace("*", "3"), Text("MainMenu/ClaimButton/Text"));
-        Assert.Equal(1f, Group("MainMenu/ClaimButton").alpha);
-        menu.clickClaimButton();
-        Assert.Equal(13, PlayerPrefs.GetInt("energy"));
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, "remoteEnergyGift=3\ndoubleGoldMinLevel=4\n");
+        Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", file);
+        try
+        {
+            ToPoweredMenu(delegate
+            {
+                Play.Until(() => Play.Scene == "MainMenu", 10f);
+                Play.Frames(2);
+                Assert.Equal(Xml.getStandardPopupTexts()[22].Replace("*", "3"), Text("MainMenu/ClaimButton/Text"));
+                Assert.Equal(1f, Group("MainMenu/ClaimButton").alpha);
+                Assert.Equal(4, PlayerPrefs.GetInt("doubleGoldMinLevel"));
+                Menu.clickClaimButton();
+                Assert.Equal(13, PlayerPrefs.GetInt("energy"));
+                Assert.Equal(0f, Group("MainMenu/ClaimButton").alpha);
+                Play.Frames(2);
+                Assert.Equal(Xml.getStandardPopupTexts()[24].Replace("*", "3"), Text("MainMenu/ClaimEnergyPopup(Clone)/Monitor/Explanation"));
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+        }
         Assert.Equal(0f, Group("MainMenu/ClaimButton").alpha);
-        Play.Frames(2);
-        Assert.Equal(Xml.getStandardPopupTexts()[24].Replace("*", "3"), Text("MainMenu/ClaimEnergyPopup(Clone)/Monitor/Explanation"));
-        menu.showClaimWindow(50, 0);
-        Assert.Equal(Xml.getStandardPopupTexts()[21].Replace("*", "50"), Text("MainMenu/ClaimButton/Text"));
-        menu.clickClaimButton();
-        Assert.Equal(50, PlayerPrefs.GetInt("money"));
+        Assert.Equal(13, PlayerPrefs.GetInt("energy"));
         Play.NoExceptions();
     }
 
