@@ -5,6 +5,10 @@ using System;
 // counted from the time saved in "unbiasedTimer", so that the time the game was closed counts too
 public class EnergyManager : MonoBehaviour
 {
+    // energy cap, and seconds needed to regain one energy while below the cap
+    private const int MAX_ENERGY = 10;
+    private const int ENERGY_REFILL_SECONDS = 600;
+
     private DataHolder dataHolder;
 
     void Update()
@@ -38,18 +42,18 @@ public class EnergyManager : MonoBehaviour
 
     private void refill()
     {
-        if (getDataHolder().energy >= GameData.MAX_ENERGY)
+        if (getDataHolder().energy >= MAX_ENERGY)
         {
             return;
         }
         DateTime now = UnbiasedTime.Instance.Now();
         DateTime timer = readTimer();
-        int gained = (int)((now - timer).TotalSeconds / GameData.ENERGY_REFILL_SECONDS);
+        int gained = (int)((now - timer).TotalSeconds / ENERGY_REFILL_SECONDS);
         if (gained > 0)
         {
-            int energy = Mathf.Min(GameData.MAX_ENERGY, dataHolder.energy + gained);
+            int energy = Mathf.Min(MAX_ENERGY, dataHolder.energy + gained);
             dataHolder.energy = energy;
-            writeTimer(energy >= GameData.MAX_ENERGY ? now : timer.AddSeconds(gained * GameData.ENERGY_REFILL_SECONDS));
+            writeTimer(energy >= MAX_ENERGY ? now : timer.AddSeconds(gained * ENERGY_REFILL_SECONDS));
         }
     }
 
@@ -62,7 +66,7 @@ public class EnergyManager : MonoBehaviour
     public void spendEnergy(int amount)
     {
         refill();
-        if (dataHolder.energy >= GameData.MAX_ENERGY)
+        if (dataHolder.energy >= MAX_ENERGY)
         {
             writeTimer(UnbiasedTime.Instance.Now());
         }
@@ -80,7 +84,7 @@ public class EnergyManager : MonoBehaviour
     {
         refill();
         double passed = (UnbiasedTime.Instance.Now() - readTimer()).TotalSeconds;
-        int left = Mathf.Max(0, Mathf.CeilToInt((float)(GameData.ENERGY_REFILL_SECONDS - passed)));
+        int left = Mathf.Max(0, Mathf.CeilToInt((float)(ENERGY_REFILL_SECONDS - passed)));
         return (left / 60) + ":" + (left % 60).ToString("00");
     }
 }

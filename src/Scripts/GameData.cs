@@ -122,10 +122,6 @@ public static class GameData
     // highest time scale of the double time button, per quality level (0..4)
     public static readonly float[] DOUBLE_TIME_MAX = { 2.0f, 2.5f, 3.0f, 3.0f, 3.0f };
 
-    // energy cap, and seconds needed to regain one energy while below the cap
-    public static int MAX_ENERGY = 10;
-    public static int ENERGY_REFILL_SECONDS = 600;
-
     // difficulty is the world being played: 0 (world 1), 1 (world 2), 2 (world 3)
     public static int getDifficulty()
     {

@@ -10,11 +10,6 @@ public static class PlayerPrefsX
 
     public static bool SetIntArray(string key, int[] value)
     {
-        if (value == null)
-        {
-            Debug.Log("PlayerPrefsX: no array given for '" + key + "'; nothing stored.");
-            return false;
-        }
         string[] parts = new string[value.Length];
         for (int i = 0; i < value.Length; i++)
         {

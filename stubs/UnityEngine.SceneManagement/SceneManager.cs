@@ -21,7 +21,6 @@ namespace UnityEngine.SceneManagement
         internal static void SetActiveName(string name)
         {
             activeName = name;
-            Time.SceneLoaded();
         }
 
         public static Scene GetActiveScene()

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic

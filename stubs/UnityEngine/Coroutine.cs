@@ -64,7 +64,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        private readonly IEnumerator first;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int startedFrame;
@@ -74,19 +73,8 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            first = routine;
             stack.Push(routine);
             startedFrame = EngineHost.FrameCount;
-        }
-
-        internal bool Matches(object which)
-        {
-            if (which == (object)this || which == first)
-            {
-                return true;
-            }
-            string name = which as string;
-            return name != null && first.GetType().Name.Contains("<" + name + ">");
         }
 
         internal bool Ready()

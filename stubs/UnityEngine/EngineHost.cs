@@ -69,6 +69,7 @@ namespace UnityEngine
             QualitySettings.SetQualityLevel(2);
             SceneManager.SetActiveName("");
             RemoteSettings.Reset();
+            Purchasing.UnityPurchasing.Reset();
         }
 
         internal static void Register(GameObject go)
@@ -242,11 +243,11 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
-                if (co.owner == (object)owner && (which == null || co.Matches(which)))
+                if (co.owner == (object)owner)
                 {
                     co.done = true;
                     coroutines.Remove(co);
@@ -259,14 +260,9 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, repeat = repeat });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(e => e.owner == (object)owner && e.method == method);
+            invokes.RemoveAll(e => e.owner == (object)owner);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

@@ -31,7 +31,7 @@ namespace UnityEngine
                 onEnableCalled = false;
                 EngineHost.CallMethod(this, "OnDisable", null);
             }
-            EngineHost.StopCoroutines(this, null);
+            EngineHost.StopCoroutines(this);
         }
 
         internal void EnabledChanged(bool value)
@@ -62,8 +62,8 @@ namespace UnityEngine
             {
                 EngineHost.CallMethod(this, "OnDestroy", null);
             }
-            EngineHost.StopCoroutines(this, null);
-            EngineHost.CancelInvokes(this, null);
+            EngineHost.StopCoroutines(this);
+            EngineHost.CancelInvokes(this);
             destroyed = true;
         }
 
@@ -83,39 +83,9 @@ namespace UnityEngine
             return routine == null ? null : EngineHost.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineHost.StopCoroutines(this, routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineHost.StopCoroutines(this, routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            EngineHost.StopCoroutines(this, methodName);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineHost.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineHost.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineHost.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.IsInvoking(this, methodName);
         }
 
     }

@@ -143,13 +143,6 @@ namespace UnityEngine
             return (T)CloneObject(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            Object clone = CloneObject(original, null, false, Vector3.zero, Quaternion.identity);
-            RootOf(clone).transform.SetParent(parent, worldPositionStays);
-            return (T)clone;
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)CloneObject(original, null, true, position, rotation);

@@ -33,11 +33,6 @@ namespace UnityEngine
             isPlaying = false;
         }
 
-        public void Pause()
-        {
-            isPlaying = false;
-        }
-
         public void Clear()
         {
         }

@@ -92,16 +92,6 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-        }
-
         public static void SetInt(string key, int value)
         {
             values[key] = value;

@@ -69,7 +69,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
     public class Canvas : Behaviour

@@ -1,15 +1,9 @@
-// Stand-in for UnityEngine.Screen: a fixed size (landscape phone) that the host may change.
+// Stand-in for UnityEngine.Screen: a fixed size (landscape phone).
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-
-        public static void SetResolution(int newWidth, int newHeight, bool fullscreen)
-        {
-            width = newWidth;
-            height = newHeight;
-        }
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get; private set; }
-        public static int frameCount { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float maximumDeltaTime = 0.3333333f;
 
@@ -27,29 +25,20 @@ namespace UnityEngine
             unscaledDeltaTime = 0f;
             time = 0f;
             realtimeSinceStartup = 0f;
-            timeSinceLevelLoad = 0f;
-            frameCount = 0;
             fixedDeltaTime = 0.02f;
         }
 
         internal static void Advance(float realDelta)
         {
-            frameCount++;
             unscaledDeltaTime = realDelta;
             deltaTime = Mathf.Min(realDelta, maximumDeltaTime) * scale;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
             realtimeSinceStartup += realDelta;
         }
 
         internal static void SetDelta(float value)
         {
             deltaTime = value;
-        }
-
-        internal static void SceneLoaded()
-        {
-            timeSinceLevelLoad = 0f;
         }
     }
 }

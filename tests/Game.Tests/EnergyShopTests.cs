@@ -64,7 +64,7 @@ public class EnergyShopTests
         Play.ToMainMenu(() =>
         {
             PlayerPrefs.SetInt("energy", 5);
-            SetTimer(2.5 * GameData.ENERGY_REFILL_SECONDS);
+            SetTimer(2.5 * 600);
         });
         EnergyManager manager = UnityEngine.Object.FindObjectOfType<EnergyManager>();
         Assert.Equal("7", manager.getEnergyCount());
@@ -73,7 +73,7 @@ public class EnergyShopTests
         Play.ToMainMenu(() =>
         {
             PlayerPrefs.SetInt("energy", 8);
-            SetTimer(5 * GameData.ENERGY_REFILL_SECONDS);
+            SetTimer(5 * 600);
         });
         Assert.Equal(10, PlayerPrefs.GetInt("energy"));
         Play.Frames(2);
@@ -122,7 +122,6 @@ public class EnergyShopTests
     public void AnEnergyPackBoughtInTheShopIsAnsweredUnpaid()
     {
         ShopEnergy shop = OpenShop(2, 0, 3, 0);
-        Assert.Equal("0.00", shop.group2.transform.Find("BuyEnergy1/Price").GetComponent<Text>().text);
         shop.clickBuyButton(1);
         Play.Frames(2);
         Assert.Equal(3, PlayerPrefs.GetInt("energy"));

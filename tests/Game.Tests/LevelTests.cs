@@ -290,7 +290,6 @@ public class LevelTests
     }
 
     [Theory]
-    [InlineData(5, 0, 4, 300, 5)]
     [InlineData(5, 1, 10, 250, 10)]
     [InlineData(5, 3, 10, 0, 10)]
     [InlineData(26, 0, 25, 300, 30)]

@@ -22,11 +22,6 @@ public class FadeInOut : MonoBehaviour
         }
     }
 
-    public bool isFading()
-    {
-        return targetAlpha >= 0;
-    }
-
     void Update()
     {
         if (targetAlpha < 0)

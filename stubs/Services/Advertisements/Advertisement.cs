@@ -4,11 +4,6 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static bool IsReady()
-        {
-            return true;
-        }
-
         public static bool IsReady(string placementId)
         {
             return true;

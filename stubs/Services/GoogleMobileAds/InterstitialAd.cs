@@ -7,7 +7,6 @@ namespace GoogleMobileAds.Api
     {
         private readonly string adUnitId;
         private bool loaded;
-        private bool destroyed;
 
         public InterstitialAd(string adUnitId)
         {
@@ -16,18 +15,13 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed)
-            {
-                UnityEngine.Debug.Log("AdMob: interstitial '" + adUnitId + "' is destroyed; LoadAd ignored.");
-                return;
-            }
             loaded = true;
             UnityEngine.Debug.Log("AdMob: interstitial '" + adUnitId + "' loaded.");
         }
 
         public bool IsLoaded()
         {
-            return loaded && !destroyed;
+            return loaded;
         }
 
         public void Show()
@@ -43,7 +37,6 @@ namespace GoogleMobileAds.Api
 
         public void Destroy()
         {
-            destroyed = true;
             loaded = false;
             UnityEngine.Debug.Log("AdMob: interstitial '" + adUnitId + "' destroyed.");
         }

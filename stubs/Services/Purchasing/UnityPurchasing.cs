@@ -31,6 +31,12 @@ namespace UnityEngine.Purchasing
             approveNextPurchase = true;
         }
 
+        // For the engine host's fresh start: forgets an approval that no purchase used.
+        internal static void Reset()
+        {
+            approveNextPurchase = false;
+        }
+
         internal static bool TakeApproval()
         {
             bool approved = approveNextPurchase;

@@ -1,5 +1,5 @@
-// Stand-in for Unity's social API (UnityEngine.Social): the player is never signed in, so achievements and
-// scores are written to the log and reported as not sent.
+// Stand-in for Unity's social API (UnityEngine.Social): the player is never signed in, so achievements are
+// written to the log and reported as not sent.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -34,16 +34,6 @@ namespace UnityEngine
             reportedProgress.Add((achievementID, progress));
             Debug.Log("Social: achievement '" + achievementID + "' progress "
                 + progress.ToString(CultureInfo.InvariantCulture) + " not sent (not signed in).");
-            if (callback != null)
-            {
-                callback(false);
-            }
-        }
-
-        // Answers at once (synchronously) with false: not signed in.
-        public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            Debug.Log("Social: score " + score + " for board '" + board + "' not sent (not signed in).");
             if (callback != null)
             {
                 callback(false);
