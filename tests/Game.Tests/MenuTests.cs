@@ -356,8 +356,7 @@ public class MenuTests
     {
         Layout.Enter(1, 5, () => Layout.TwoCars(), delegate
         {
-            Play.Until(() => Play.Scene == "MainMenu", 10f);
-            Play.Frames(2);
+            Play.UntilMainMenu();
             Object.FindObjectOfType<OptionsMenu>().changeSFX();
         });
         Assert.Equal(0f, GameObject.Find("Audio/Sound").GetComponent<AudioSource>().volume);
@@ -457,8 +456,7 @@ public class MenuTests
         {
             ToPoweredMenu(delegate
             {
-                Play.Until(() => Play.Scene == "MainMenu", 10f);
-                Play.Frames(2);
+                Play.UntilMainMenu();
                 Assert.Equal(Xml.getStandardPopupTexts()[22].Replace("*", "3"), Text("MainMenu/ClaimButton/Text"));
                 Assert.Equal(1f, Group("MainMenu/ClaimButton").alpha);
                 Assert.Equal(4, PlayerPrefs.GetInt("doubleGoldMinLevel"));

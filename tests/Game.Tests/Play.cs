@@ -26,6 +26,12 @@ public static class Play
     public static void ToMainMenu(Action beforeBoot = null)
     {
         Boot(beforeBoot);
+        UntilMainMenu();
+    }
+
+    /// <summary>Runs until the main menu has started.</summary>
+    public static void UntilMainMenu()
+    {
         Until(() => Scene == "MainMenu", 10f);
         Frames(2);
     }
