@@ -113,7 +113,7 @@ public class UfoCollect : MonoBehaviour {
                 }
                 else
                 {
-                    Vector3 newPos = Vector3.MoveTowards(currentCar.transform.position, gameObject.transform.position, carFloatSpeed);
+                    Vector3 newPos = Vector3.MoveTowards(currentCar.transform.position, gameObject.transform.position, carFloatSpeed * Time.deltaTime);
                     currentCar.transform.position = newPos;
                 }
                 currentCar.transform.localScale -= new Vector3(1, 1, 1) * Time.deltaTime;
@@ -487,6 +487,7 @@ public class UfoCollect : MonoBehaviour {
             frontCarMovement = frontCarMovement.getPreviousCar();
         }
         currentCar = cars[0];
+        carIndex = 1;
         rotationDirection = -rotationDirection;
         initialCarSpeed = currentCar.GetComponent<CarMovement>().getSpeed();
         transform.LookAt(currentCar.transform);
@@ -494,12 +495,13 @@ public class UfoCollect : MonoBehaviour {
 
     private void checkIfAnyRemainingCars()
     {
+        numberOfAbductions += cars.Count;
         cars = new List<GameObject>();
         carIndex = 0;
         CarMovement[] remainingCars = FindObjectsOfType<CarMovement>();
         for (int i = 0; i < remainingCars.Length; i++)
         {
-            if (remainingCars[i].carType == GameData.CarType.SLOW || remainingCars[i].carType == GameData.CarType.AVERAGE || remainingCars[i].carType == GameData.CarType.FAST)
+            if ((remainingCars[i].carType == GameData.CarType.SLOW || remainingCars[i].carType == GameData.CarType.AVERAGE || remainingCars[i].carType == GameData.CarType.FAST) && remainingCars[i].gameObject != currentCar)
             {
                 cars.Add(remainingCars[i].gameObject);
             }

@@ -65,7 +65,7 @@ public class GravityButton : MonoBehaviour {
 			RaycastHit hit;
 			if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit)) {
 				CarMovement car = hit.collider.GetComponentInParent<CarMovement>();
-				if(car != null && hit.collider.name == "GravitySphere" && !victory.hasGameFinished()) {
+				if(car != null && hit.collider.name == "GravitySphere" && liftedCar == null && !victory.hasGameFinished()) {
 					liftCar(car);
 				}
 			}

@@ -75,6 +75,7 @@ public class StarMoneyManager : MonoBehaviour {
 
 	public void startCalculating() {
 		calculating = true;
+		timer = 0;
 		transform.Find ("Star_Convoy_End").GetComponent<Animator> ().enabled = false;
 		transform.Find ("Star_2_End").GetComponent<Animator> ().enabled = false;
 		transform.Find ("Star_3_End").GetComponent<Animator> ().enabled = false;

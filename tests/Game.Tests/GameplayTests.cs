@@ -121,8 +121,9 @@ public class GameplayTests
     public void TheLifterLiftsTheTappedCarAndAsksForLiftersWhenNoneAreLeft()
     {
         CarMovement car = null;
-        Layout.Enter(1, 12, () => { Crossing(false); car = CarOnA(120f); }, () => PlayerPrefs.SetInt("lifters", 1));
+        Layout.Enter(1, 12, () => { Crossing(false); car = CarOnA(120f); }, () => PlayerPrefs.SetInt("lifters", 2));
         car = Layout.Live(car)[0];
+        CarMovement other = Object.FindObjectsOfType<CarMovement>().Single(c => c != car);
         Layout.Begin();
         GravityButton lifter = Object.FindObjectOfType<GravityButton>();
         ParseXML xml = Object.FindObjectOfType<ParseXML>();
@@ -133,12 +134,18 @@ public class GameplayTests
         Assert.Equal(xml.getGravityButtonSelectACarName(), info.text);
         Tap(car.transform.Find("GravitySphere").position);
         Assert.False(lifter.isChoosing());
-        Assert.Equal(0, PlayerPrefs.GetInt("lifters"));
+        Assert.Equal(1, PlayerPrefs.GetInt("lifters"));
         Assert.Equal(1, Object.FindObjectOfType<PassMenuValues>().getNumberOfLiftersUsedOnThisLevel());
         Play.Seconds(0.5f);
         Assert.True(car.transform.position.y > 1f);
+        // one car in the air at a time: a second car is taken once the first is down
+        lifter.clickGravity();
+        Tap(other.transform.Find("GravitySphere").position);
+        Assert.Equal(1, PlayerPrefs.GetInt("lifters"));
         Play.Seconds(3f);
         Assert.True(car.transform.position.y < 0.1f);
+        Tap(other.transform.Find("GravitySphere").position);
+        Assert.Equal(0, PlayerPrefs.GetInt("lifters"));
 
         lifter.clickGravity();
         Assert.False(lifter.isChoosing());
@@ -164,6 +171,7 @@ public class GameplayTests
 
         Layout.RunInto(cars[0], cars[1]);
         Layout.Hit(cars[1], cars[0].transform.Find("Front").GetComponent<CapsuleCollider>());
+        Layout.Hit(cars[0], cars[1].transform.Find("Front").GetComponent<CapsuleCollider>());
         Play.Seconds(1f);
         Assert.Same(cars[1], cars[0].getNextCar());
         Assert.Equal("2/3", GameObject.Find("ConvoyText").GetComponent<Text>().text);

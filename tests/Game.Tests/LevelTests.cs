@@ -59,7 +59,13 @@ public class LevelTests
         UfoCollect ufo = Find<UfoCollect>();
         Play.Until(() => ufo.GetComponent<Animator>().Triggers.Contains("Finish"), 30f);
         ufo.SendMessage("finishFlying");
-        Play.Seconds(9f);
+        Assert.Equal(2, PlayerPrefs.GetInt("numberOfAbductions"));
+        Animator convoyStar = GameObject.Find("Canvas/EndPanel/CoverInner/StarPanelEnd/Star_Convoy_End").GetComponent<Animator>();
+        Play.Until(() => !convoyStar.enabled, 15f);
+        Play.Seconds(1.5f);
+        Assert.DoesNotContain("Continue", convoyStar.transform.Find("Star").GetComponent<Animator>().Triggers);
+        Play.Seconds(1f);
+        Assert.Contains("Continue", convoyStar.transform.Find("Star").GetComponent<Animator>().Triggers);
         Assert.Contains("ZoomIn", GameObject.Find("EndPanel").GetComponent<Animator>().Triggers);
         foreach (StarAnimationContinue star in Object.FindObjectsOfType<StarAnimationContinue>())
         {
@@ -269,7 +275,13 @@ public class LevelTests
             car.activeCircle = new GameObject("Circle");
             car.radius = 5f;
         });
-        Assert.StartsWith("Car_SLOW_1", Find<CarCinematic>().name);
+        CarCinematic cinematicCar = Find<CarCinematic>();
+        Assert.StartsWith("Car_SLOW_1", cinematicCar.name);
+        Play.Frames(1);
+        cinematicCar.changeClockwise(!cinematicCar.getDirectionCircle());
+        float angle = cinematicCar.anglePosition;
+        Play.Frames(10);
+        Assert.Equal(cinematicCar.getDirectionCircle(), (cinematicCar.anglePosition - angle + 540f) % 360f - 180f > 0f);
         Find<CinematicToLevel>().animationFinished();
         Play.Frames(3);
         Assert.Equal("world2_Level1", Play.Scene);
@@ -305,7 +317,7 @@ public class LevelTests
         Assert.Equal(3, PlayerPrefsX.GetIntArray("stars")[level - 1]);
         Assert.Equal(money, PlayerPrefs.GetInt("money"));
         Assert.Equal(nextCurrentLevel, PlayerPrefs.GetInt("currentLevel"));
-        Assert.Equal((saved, GPGSIds.leaderboard_leaderboard), GooglePlayGames.PlayGamesPlatform.ReportedScores.Last());
+        Assert.Equal((3, GPGSIds.leaderboard_leaderboard), GooglePlayGames.PlayGamesPlatform.ReportedScores.Last());
         Play.NoExceptions();
     }
 

@@ -286,6 +286,7 @@ public class CarCinematic : MonoBehaviour
     public void changeClockwise(bool isClockwise)
     {
         carTurnsClockwise = isClockwise;
+        carTurnCoefficient = isClockwise ? 1 : -1;
     }
 
     public void setAnglePosition(float angle)

@@ -761,7 +761,7 @@ public class PauseMenu : MonoBehaviour
 
 
 
-        if (starValue == 3)
+        if (starValue == 3 && stars[levelCounter] < 3)
         {
             threeStarCount++;
         }
@@ -772,7 +772,7 @@ public class PauseMenu : MonoBehaviour
         completeM.reportAchievementProgress("THREE_STARS_30", threeStarCount, 40);
         completeM.reportAchievementProgress("THREE_STARS_90", threeStarCount, 80);
 
-        completeM.ReportScore(totalStarValueInThisWorld);
+        completeM.ReportScore(totalStarValueInThisWorld + Mathf.Max(starValue - stars[levelCounter], 0));
 
 
         if (starValue > stars[levelCounter])

@@ -159,7 +159,7 @@ public class PizzaVan : MonoBehaviour {
                 indicatorBack.transform.localRotation = indicatorMain.transform.localRotation;
                 indicatorBack.transform.Translate(0, 0, -0.05f, Space.Self);
             }
-            else
+            else if (currentDestination < pizzaTimes.Length)
             {
                 failed = true;
                 victory.winStar(Victory.VictoryConditions.PIZZA, false);

@@ -180,7 +180,7 @@ public class ConvoyManager : MonoBehaviour {
             }
             carIterator = carIterator.getNextCar();
         }
-        return false;
+        return carIterator.gameObject == otherCar.gameObject;
     }
 
     public void attachCarID(CarMovement car)
