@@ -259,11 +259,14 @@ public class CarDetector : MonoBehaviour
                     
                     GameObject.Find("Game Manager").GetComponent<Victory>().loseGame();
                    
+                    if (other.collider.GetComponent<TramMove>() != null)
+                    {
+                        CompleteAchievements achievementManager = FindObjectOfType<CompleteAchievements>();
+                        achievementManager.reportAchievementProgress("TRAM_CRASH", 100, 100); //100% loading bar
+                    }
+
                     Debug.Log("destroy1");
                 }
-
-                CompleteAchievements achievementManager = FindObjectOfType<CompleteAchievements>();
-                achievementManager.reportAchievementProgress("TRAM_CRASH", 100, 100); //100% loading bar
                 
             }
         }

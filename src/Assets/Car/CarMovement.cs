@@ -466,8 +466,8 @@ public class CarMovement : MonoBehaviour {
             totalCornerRotation += Mathf.Abs(cornerTurnAngleDifferencePerTime);
             if (totalCornerRotation > Mathf.Abs(cornerTurnAngleDifference)) {
                 // now, cornerTurnAngleDiffence - totalCornerRotation
-                cornerTurnAngleDifferencePerTime = (totalCornerRotation - cornerTurnAngleDifference);
-                totalCornerRotation = cornerTurnAngleDifference;
+                cornerTurnAngleDifferencePerTime -= Mathf.Sign(cornerTurnAngleDifference) * (totalCornerRotation - Mathf.Abs(cornerTurnAngleDifference));
+                totalCornerRotation = Mathf.Abs(cornerTurnAngleDifference);
 
                 transform.Rotate(0, cornerTurnAngleDifferencePerTime, 0);
                 cornerTurnPassed = true;
@@ -869,9 +869,9 @@ public class CarMovement : MonoBehaviour {
 
         // bir tur atmasın direk gitsin
         if (selfAngleDifference > 180f) {
-            selfAngleDifference -= 180f;
+            selfAngleDifference -= 360f;
         } else if (selfAngleDifference < -180f) {
-            selfAngleDifference += 180f;
+            selfAngleDifference += 360f;
         }
 
         return selfAngleDifference;
@@ -897,7 +897,7 @@ public class CarMovement : MonoBehaviour {
     }
 
     public void setSpeedUpAfterBreak(bool value) {
-        speedUpAfterBreak = true;
+        speedUpAfterBreak = value;
     }
 
     // between 8 level and level 9

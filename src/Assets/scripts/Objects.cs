@@ -40,7 +40,7 @@ public class Objects : MonoBehaviour
             if (cars[i] == null)
             {
                 cars.RemoveAt(i);
-                i = 0;
+                i--;
             }
         }
     }

@@ -33,7 +33,7 @@ public class BossVoiceSpeak : MonoBehaviour {
             }
             soundPlayer.playSound(bossVoicesLong[longIndex]);
             longIndex++;
-        } else if (numberOfChars <= 60 && numberOfChars > 30){
+        } else if (numberOfChars <= 80 && numberOfChars > 30){
             if (mediumIndex >= bossVoicesMedium.Length) {
                 mediumIndex = 0;
             }

@@ -52,6 +52,7 @@ public class Circle : MonoBehaviour {
 		for(int i = 0;i < switches.Count;i++) {
 			if(distanceMin > Vector3.Distance(switches[i].transform.position, this.transform.position)) {
 				closestObject = switches[i].gameObject;
+				distanceMin = Vector3.Distance(closestObject.transform.position, this.transform.position);
 			}
 		}
 

@@ -169,11 +169,11 @@ public class Victory : MonoBehaviour {
             {
                 holoAsset = (GameObject)Resources.Load("Holoroads/HoloroadSmall");
             }
-            else if (winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude < 24 && winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude > 16)
+            else if (winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude < 24 && winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude >= 16)
             {
                 holoAsset = (GameObject)Resources.Load("Holoroads/HoloroadMedium");
             }
-            else if (winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude > 24)
+            else if (winCircle.GetComponent<MeshRenderer>().bounds.size.magnitude >= 24)
             {
                 holoAsset = (GameObject)Resources.Load("Holoroads/HoloroadBig");
             }
