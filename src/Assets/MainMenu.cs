@@ -814,6 +814,7 @@ public class MainMenu : MonoBehaviour
 				string bubbleString = parser.getStandardPopupTexts () [22];
 				bubbleString =  bubbleString.Replace ("*", energy.ToString ());
 				bubbleText.text = bubbleString;
+				reservedCredits = 0;
 				reservedEnergy = energy;
 			}
 		}

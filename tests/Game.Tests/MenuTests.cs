@@ -477,6 +477,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void AClaimOfCreditsThenAClaimOfEnergyPayEachOnce()
+    {
+        ToPoweredMenu(() => PlayerPrefs.SetInt("money", 100));
+        Menu.showClaimWindow(50, 0);
+        Menu.clickClaimButton();
+        Play.Frames(2);
+        Menu.showClaimWindow(0, 3);
+        Menu.clickClaimButton();
+        Assert.Equal(150, PlayerPrefs.GetInt("money"));
+        Assert.Equal(13, PlayerPrefs.GetInt("energy"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
     public void EscapeSendsTheAppBackFromTheMenuAndGoesBackFromPanels()
     {
         ToPoweredMenu();
