@@ -247,7 +247,9 @@ public class MenuTests
         Assert.True(Object.FindObjectOfType<Levels>().isLevelsOpened());
         Assert.Contains("DelayedAppear", GameObject.Find("MainMenu/Levels").GetComponent<Animator>().Triggers);
         Object.FindObjectOfType<EnergyManager>().addEnergy(5);
-        OpenPrelevel(1).loadLevel();
+        OpenPrelevel(1);
+        Assert.Equal("Car_Slow_3", GameObject.Find("Car1/Image").GetComponent<Image>().sprite.name);
+        prelevel.loadLevel();
         Play.Frames(2);
         Assert.Equal("world2_Level1_Cinematic", Play.Scene);
         Assert.Equal(4, PlayerPrefs.GetInt("energy"));

@@ -480,6 +480,7 @@ public class Prelevel : MonoBehaviour
 		}
 		car.transform.Find("Image").GetComponent<Image>().sprite = carIconSprites[(carTypeCountArrayIndex * 6) + carIndex];
 		chosenCarsArray[cars[carId].carIndex] = carIndex;
+		chosenCars[carTypeCountArrayIndex] = chosenCarsArray;
 		PlayerPrefsX.SetIntArray(cars[carId].carTypePrefsName, chosenCarsArray);
 	}
 
