@@ -274,7 +274,6 @@ public class Garage : MonoBehaviour {
 					if(calculatedCategory>2){
 						calculatedCategory=0;
 					}
-					soundPlayer.playSound(GameData.SoundType.GARAGE_CHANGE_CAR_TYPE);
 					changeCategory(calculatedCategory);
 					showChanges ();
 				}else if(oldMousePosX-newMousePosX > (Screen.width*0.025f)){ // previous on right
@@ -282,7 +281,6 @@ public class Garage : MonoBehaviour {
 					if(calculatedCategory<0){
 						calculatedCategory=2;
 					}
-					soundPlayer.playSound(GameData.SoundType.GARAGE_CHANGE_CAR_TYPE);
 					changeCategory(calculatedCategory);
 					showChanges ();
 				}
