@@ -433,7 +433,6 @@ public class Prelevel : MonoBehaviour
 
 	private void changeCar(int carId, bool isLeft)
 	{
-		soundPlayer.playSound(GameData.SoundType.BUTTON_CLICK);
 		GameObject car = GameObject.Find("Car" + (carId + 1));
 		int[] chosenCarsArray = PlayerPrefsX.GetIntArray(cars[carId].carTypePrefsName);
 		int carTypeCountArrayIndex;
