@@ -13,6 +13,11 @@ public class RemoteSettingsManager : MonoBehaviour {
 		RemoteSettings.Updated += new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
 	}
 
+	void OnDestroy ()
+	{
+		RemoteSettings.Updated -= new RemoteSettings.UpdatedEventHandler(HandleRemoteUpdate);
+	}
+
 	void Update ()
 	{
 		
