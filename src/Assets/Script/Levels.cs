@@ -413,7 +413,7 @@ public class Levels : MonoBehaviour
         lastPlayedLevel = PlayerPrefs.GetInt("lastPlayedLevel");
         if (sameWorld)
         {
-            float newPosition = (lastPlayedLevel % 30) * POSITION_GAP - POSITION_GAP;
+            float newPosition = ((lastPlayedLevel - 1) % 30) * POSITION_GAP;
             rect.localPosition = new Vector3(newPosition + 1, rect.localPosition.y, rect.localPosition.z);
         }
         else
