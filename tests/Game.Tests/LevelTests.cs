@@ -61,11 +61,12 @@ public class LevelTests
         ufo.SendMessage("finishFlying");
         Assert.Equal(2, PlayerPrefs.GetInt("numberOfAbductions"));
         Animator convoyStar = GameObject.Find("Canvas/EndPanel/CoverInner/StarPanelEnd/Star_Convoy_End").GetComponent<Animator>();
+        Animator convoyStarInner = convoyStar.transform.Find("Star").GetComponent<Animator>();
         Play.Until(() => !convoyStar.enabled, 15f);
         Play.Seconds(1.5f);
-        Assert.DoesNotContain("Continue", convoyStar.transform.Find("Star").GetComponent<Animator>().Triggers);
+        Assert.DoesNotContain("Continue", convoyStarInner.Triggers);
         Play.Seconds(1f);
-        Assert.Contains("Continue", convoyStar.transform.Find("Star").GetComponent<Animator>().Triggers);
+        Assert.Contains("Continue", convoyStarInner.Triggers);
         Assert.Contains("ZoomIn", GameObject.Find("EndPanel").GetComponent<Animator>().Triggers);
         foreach (StarAnimationContinue star in Object.FindObjectsOfType<StarAnimationContinue>())
         {
