@@ -1,4 +1,4 @@
-// Job 13 of issue 5 (JOBS.md J9, J31): the school bus, the hospital's ambulance, the thief and police,
+// The special levels: the school bus, the hospital's ambulance, the thief and police,
 // the chosen circle and beat-the-clock, each on a small layout in a level whose levels.xml stars hold
 // that condition beside MAX_TAP (won with no tap): three stars with the condition, two without it.
 using UnityEngine;
