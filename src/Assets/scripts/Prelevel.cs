@@ -700,9 +700,9 @@ public class Prelevel : MonoBehaviour
 
 	private void showPopup(GameObject popup)
 	{
-		RectTransform notEnoughPopup = (Instantiate(popup, new Vector3(0f, 0f, 0f), new Quaternion(), transform) as GameObject).GetComponent<RectTransform>();
-		notEnoughPopup.transform.localScale = new Vector3(1f, 1f, 1f);
-		notEnoughPopup.anchoredPosition3D = new Vector3(0f, 0f, 0f);
+		RectTransform popupTransform = (Instantiate(popup, new Vector3(0f, 0f, 0f), new Quaternion(), transform) as GameObject).GetComponent<RectTransform>();
+		popupTransform.transform.localScale = new Vector3(1f, 1f, 1f);
+		popupTransform.anchoredPosition3D = new Vector3(0f, 0f, 0f);
 	}
 
 	private void giveGift()
