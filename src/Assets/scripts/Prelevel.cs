@@ -692,7 +692,7 @@ public class Prelevel : MonoBehaviour
 
 	public void bringEnergyPanel(int tab)
 	{
-		RectTransform panel = (Instantiate(shopPanel, transform) as GameObject).GetComponent<RectTransform>();
+		RectTransform panel = Instantiate(shopPanel, transform).GetComponent<RectTransform>();
 		panel.transform.localScale = new Vector3(1f, 1f, 1f);
 		panel.anchoredPosition3D = new Vector3(0f, 0f, 0f);
 		panel.GetComponent<ShopEnergy>().showMarketCategory(tab);
@@ -700,7 +700,7 @@ public class Prelevel : MonoBehaviour
 
 	private void showPopup(GameObject popup)
 	{
-		RectTransform popupTransform = (Instantiate(popup, new Vector3(0f, 0f, 0f), new Quaternion(), transform) as GameObject).GetComponent<RectTransform>();
+		RectTransform popupTransform = Instantiate(popup, new Vector3(0f, 0f, 0f), new Quaternion(), transform).GetComponent<RectTransform>();
 		popupTransform.transform.localScale = new Vector3(1f, 1f, 1f);
 		popupTransform.anchoredPosition3D = new Vector3(0f, 0f, 0f);
 	}
