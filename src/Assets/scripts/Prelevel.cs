@@ -76,16 +76,16 @@ public class Prelevel : MonoBehaviour
 			carObjects = new GameObject[6];
 			for (int i = 0; i < carObjects.Length; i++)
 			{
-				Transform temp = carPanel.transform.Find("Car" + (i + 1));
-				if (temp == null)
+				Transform carTransform = carPanel.transform.Find("Car" + (i + 1));
+				if (carTransform == null)
 				{
 					carPanel.transform.Find("CarPanelTop" + (i + 1));
 				}
-				if (temp == null)
+				if (carTransform == null)
 				{
 					carPanel.transform.Find("CarPanelDown" + (i + 1));
 				}
-				carObjects[i] = temp.gameObject;
+				carObjects[i] = carTransform.gameObject;
 			}
 		}
 
