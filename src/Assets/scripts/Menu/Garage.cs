@@ -358,8 +358,8 @@ public class Garage : MonoBehaviour {
 	}
 
 	private void adjustCamera(){
-		float width = (float)Screen.width;
-		float height = (float)Screen.height;
+		float width = Screen.width;
+		float height = Screen.height;
 		RectTransform rectTrans = GameObject.Find ("GarageHUD").GetComponent<RectTransform> ();
 		if ((width/height)<1.7582417f) {
 			Camera.main.transform.position = new Vector3 (0, 53.3f, -235.9f);
@@ -487,10 +487,10 @@ public class Garage : MonoBehaviour {
 		GameObject mod;
 		Transform transformHUD = GameObject.Find("HUDGroupCanvas").transform;
 		if (!notEnoughMoney) {
-			mod = Instantiate(popupFirstTime, new Vector3(0, 0, 0), new Quaternion(), transformHUD) as GameObject;
+			mod = Instantiate(popupFirstTime, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
 			mod.transform.Find("Text").GetComponent<Text>().text=parser.getStandardPopupTexts()[18];
 		} else {
-			mod = Instantiate(popupNotEnoughCredits, new Vector3(0, 0, 0), new Quaternion(), transformHUD) as GameObject;
+			mod = Instantiate(popupNotEnoughCredits, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
 		}
 		mod.transform.localScale= new Vector3(1f, 1f, 1f);
 		mod.GetComponent<RectTransform> ().anchoredPosition3D=new Vector3(0f,0f,0f);
