@@ -306,13 +306,13 @@ public class Garage : MonoBehaviour {
 		if (animationState == 0) {//A entrar
 			totalRotation+= ROTATION_SPEED * Time.deltaTime;
 			triangle.Rotate(new Vector3(0, ROTATION_SPEED * Time.deltaTime, 0),Space.World);
-			float print2 = initialMiddleY - initialOthersY;
+			float tubeMoveSpeed = initialMiddleY - initialOthersY;
 			Vector3 positionTube = new Vector3(directions[LEFT].transform.position.x,initialMiddleY ,directions[LEFT].transform.position.z);
-			directions[LEFT].transform.position = Vector3.MoveTowards (directions[LEFT].transform.position,positionTube,print2* Time.deltaTime);
+			directions[LEFT].transform.position = Vector3.MoveTowards (directions[LEFT].transform.position,positionTube,tubeMoveSpeed* Time.deltaTime);
 			positionTube = new Vector3(directions[MIDDLE].transform.position.x,initialOthersY ,directions[MIDDLE].transform.position.z);
-			directions[MIDDLE].transform.position = Vector3.MoveTowards (directions[MIDDLE].transform.position,positionTube,print2* Time.deltaTime);
+			directions[MIDDLE].transform.position = Vector3.MoveTowards (directions[MIDDLE].transform.position,positionTube,tubeMoveSpeed* Time.deltaTime);
 			positionTube = new Vector3(directions[RIGHT].transform.position.x,initialOthersY ,directions[RIGHT].transform.position.z);
-			directions[RIGHT].transform.position = Vector3.MoveTowards (directions[RIGHT].transform.position,positionTube,print2* Time.deltaTime);
+			directions[RIGHT].transform.position = Vector3.MoveTowards (directions[RIGHT].transform.position,positionTube,tubeMoveSpeed* Time.deltaTime);
 
 			if(totalRotation>ROTATION_SPEED){
 				GameObject aux = directions[MIDDLE];
@@ -332,13 +332,13 @@ public class Garage : MonoBehaviour {
 		} else if (animationState == 2) {//A salir
 			totalRotation+= ROTATION_SPEED * Time.deltaTime;
 			triangle.Rotate(new Vector3(0,-120f*Time.deltaTime, 0),Space.World);
-			float print2 = initialMiddleY - initialOthersY;
+			float tubeMoveSpeed = initialMiddleY - initialOthersY;
 			Vector3 positionTube = new Vector3(directions[LEFT].transform.position.x, initialOthersY , directions[LEFT].transform.position.z);
-			directions[LEFT].transform.position = Vector3.MoveTowards (directions[LEFT].transform.position,positionTube, print2 * Time.deltaTime);
+			directions[LEFT].transform.position = Vector3.MoveTowards (directions[LEFT].transform.position,positionTube, tubeMoveSpeed * Time.deltaTime);
 			positionTube = new Vector3(directions[MIDDLE].transform.position.x,initialOthersY, directions[MIDDLE].transform.position.z);
-			directions[MIDDLE].transform.position = Vector3.MoveTowards (directions[MIDDLE].transform.position,positionTube, print2 * Time.deltaTime);
+			directions[MIDDLE].transform.position = Vector3.MoveTowards (directions[MIDDLE].transform.position,positionTube, tubeMoveSpeed * Time.deltaTime);
 			positionTube = new Vector3(directions[RIGHT].transform.position.x,initialMiddleY, directions[RIGHT].transform.position.z);
-			directions[RIGHT].transform.position = Vector3.MoveTowards (directions[RIGHT].transform.position,positionTube, print2 * Time.deltaTime);
+			directions[RIGHT].transform.position = Vector3.MoveTowards (directions[RIGHT].transform.position,positionTube, tubeMoveSpeed * Time.deltaTime);
 			if(totalRotation>ROTATION_SPEED){
 				GameObject aux = directions[LEFT];
 				directions[LEFT]=directions[MIDDLE];
