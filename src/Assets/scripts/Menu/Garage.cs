@@ -331,7 +331,7 @@ public class Garage : MonoBehaviour {
 			}
 		} else if (animationState == 2) {//A salir
 			totalRotation+= ROTATION_SPEED * Time.deltaTime;
-			triangle.Rotate(new Vector3(0,-120f*Time.deltaTime, 0),Space.World);
+			triangle.Rotate(new Vector3(0,-ROTATION_SPEED*Time.deltaTime, 0),Space.World);
 			float tubeMoveSpeed = initialMiddleY - initialOthersY;
 			Vector3 positionTube = new Vector3(directions[LEFT].transform.position.x, initialOthersY , directions[LEFT].transform.position.z);
 			directions[LEFT].transform.position = Vector3.MoveTowards (directions[LEFT].transform.position,positionTube, tubeMoveSpeed * Time.deltaTime);
