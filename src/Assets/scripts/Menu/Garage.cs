@@ -303,7 +303,7 @@ public class Garage : MonoBehaviour {
 	}
 
 	void manageAnimations(){
-		if (animationState == 0) {//A entrar
+		if (animationState == LEFT) {//A entrar
 			totalRotation+= ROTATION_SPEED * Time.deltaTime;
 			triangle.Rotate(new Vector3(0, ROTATION_SPEED * Time.deltaTime, 0),Space.World);
 			float tubeMoveSpeed = initialMiddleY - initialOthersY;
@@ -321,15 +321,15 @@ public class Garage : MonoBehaviour {
 				directions[RIGHT]=aux;
 				for(int i=0; i<states.Length;i++){
 					states[i]++;
-					if(states[i]>2){
-						states[i]=0;
+					if(states[i]>RIGHT){
+						states[i]=LEFT;
 					}
 				}
-				animationState=1;
+				animationState=MIDDLE;
 				animating=false;
 				totalRotation=0;
 			}
-		} else if (animationState == 2) {//A salir
+		} else if (animationState == RIGHT) {//A salir
 			totalRotation+= ROTATION_SPEED * Time.deltaTime;
 			triangle.Rotate(new Vector3(0,-ROTATION_SPEED*Time.deltaTime, 0),Space.World);
 			float tubeMoveSpeed = initialMiddleY - initialOthersY;
@@ -347,10 +347,10 @@ public class Garage : MonoBehaviour {
 				for(int i=0; i<states.Length;i++){
 					states[i]--;
 					if(states[i]<0){
-						states[i]=2;
+						states[i]=RIGHT;
 					}
 				}
-				animationState=1;
+				animationState=MIDDLE;
 				animating=false;
 				totalRotation=0;
 			}
