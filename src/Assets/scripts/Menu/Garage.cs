@@ -271,15 +271,15 @@ public class Garage : MonoBehaviour {
 				newMousePosX=Input.mousePosition.x;
 				if( oldMousePosX-newMousePosX < -(Screen.width*0.025f)){ // previous on left
 					int calculatedCategory=selectedCategory+1;
-					if(calculatedCategory>2){
-						calculatedCategory=0;
+					if(calculatedCategory>FAST){
+						calculatedCategory=SLOW;
 					}
 					changeCategory(calculatedCategory);
 					showChanges ();
 				}else if(oldMousePosX-newMousePosX > (Screen.width*0.025f)){ // previous on right
 					int calculatedCategory=selectedCategory-1;
 					if(calculatedCategory<0){
-						calculatedCategory=2;
+						calculatedCategory=FAST;
 					}
 					changeCategory(calculatedCategory);
 					showChanges ();
@@ -420,9 +420,9 @@ public class Garage : MonoBehaviour {
 				abductionNumbers[category][selectedCars[category]] = 0;
 				changeTags(cars[category][selectedCars[category]],"Ignore Raycast");
 				dataHolder.money=money-price;
-				PlayerPrefsX.SetIntArray("abductedCarsSlow",abductionNumbers[0]);
-				PlayerPrefsX.SetIntArray("abductedCarsAverage",abductionNumbers[1]);
-				PlayerPrefsX.SetIntArray("abductedCarsFast",abductionNumbers[2]);
+				PlayerPrefsX.SetIntArray("abductedCarsSlow",abductionNumbers[SLOW]);
+				PlayerPrefsX.SetIntArray("abductedCarsAverage",abductionNumbers[AVERAGE]);
+				PlayerPrefsX.SetIntArray("abductedCarsFast",abductionNumbers[FAST]);
 				tubes[category].transform.Find("Tube").GetComponent<Animator>().SetTrigger("Elevate");
 				soundPlayer.playSound(GameData.SoundType.GARAGE_ABDUCTION);
 				PlayerPrefs.Save();
