@@ -85,19 +85,19 @@ public class Garage : MonoBehaviour {
 		for (int i=0;i<tubeSlow.transform.childCount;i++){
 			cars[SLOW][i]=tubeSlow.transform.GetChild(i).gameObject;
 			if(abductionNumbers[SLOW][i]<0){
-				changeTags(cars[SLOW][i],"Environment");
+				changeLayer(cars[SLOW][i],"Environment");
 			}
 		}
 		for (int i=0;i<tubeAverage.transform.childCount;i++){
 			cars[AVERAGE][i]=tubeAverage.transform.GetChild(i).gameObject;
 			if(abductionNumbers[AVERAGE][i]<0){
-				changeTags(cars[AVERAGE][i],"Environment");
+				changeLayer(cars[AVERAGE][i],"Environment");
 			}
 		}
 		for (int i=0;i<tubeFast.transform.childCount;i++){
 			cars[FAST][i]=tubeFast.transform.GetChild(i).gameObject;
 			if(abductionNumbers[FAST][i]<0){
-				changeTags(cars[FAST][i],"Environment");
+				changeLayer(cars[FAST][i],"Environment");
 			}
 		}
 		buyButtons=new Button[3];
@@ -418,7 +418,7 @@ public class Garage : MonoBehaviour {
 		if (abductionNumbers[category][selectedCars[category]] == -1 && selectedCategory == category) {
 			if (price <= money) {
 				abductionNumbers[category][selectedCars[category]] = 0;
-				changeTags(cars[category][selectedCars[category]],"Ignore Raycast");
+				changeLayer(cars[category][selectedCars[category]],"Ignore Raycast");
 				dataHolder.money=money-price;
 				PlayerPrefsX.SetIntArray("abductedCarsSlow",abductionNumbers[SLOW]);
 				PlayerPrefsX.SetIntArray("abductedCarsAverage",abductionNumbers[AVERAGE]);
@@ -459,7 +459,7 @@ public class Garage : MonoBehaviour {
 		}
 	}
 
-	private void changeTags(GameObject car,string layerName){
+	private void changeLayer(GameObject car,string layerName){
 		int layerNumber = LayerMask.NameToLayer(layerName);
 		SetLayerRecursively (car, layerNumber);
 	}
