@@ -484,15 +484,15 @@ public class Garage : MonoBehaviour {
 	}
 
 	private void showPopup(bool notEnoughMoney){
-		GameObject mod;
+		GameObject popup;
 		Transform transformHUD = GameObject.Find("HUDGroupCanvas").transform;
 		if (!notEnoughMoney) {
-			mod = Instantiate(popupFirstTime, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
-			mod.transform.Find("Text").GetComponent<Text>().text=parser.getStandardPopupTexts()[18];
+			popup = Instantiate(popupFirstTime, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
+			popup.transform.Find("Text").GetComponent<Text>().text=parser.getStandardPopupTexts()[18];
 		} else {
-			mod = Instantiate(popupNotEnoughCredits, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
+			popup = Instantiate(popupNotEnoughCredits, new Vector3(0, 0, 0), new Quaternion(), transformHUD);
 		}
-		mod.transform.localScale= new Vector3(1f, 1f, 1f);
-		mod.GetComponent<RectTransform> ().anchoredPosition3D=new Vector3(0f,0f,0f);
+		popup.transform.localScale= new Vector3(1f, 1f, 1f);
+		popup.GetComponent<RectTransform> ().anchoredPosition3D=new Vector3(0f,0f,0f);
 	}
 }
