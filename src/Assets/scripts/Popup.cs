@@ -53,8 +53,8 @@ public class Popup : MonoBehaviour
         else if (popupType == PopupType.NOT_ENOUGH_ENERGY)
         {
             text = transform.Find("Text").GetComponent<Text>();
-            String messageCar = parse.getStandardPopupTexts()[0];
-            text.text = messageCar;
+            String messageEnergy = parse.getStandardPopupTexts()[0];
+            text.text = messageEnergy;
 
             showShop = true;
 
@@ -145,8 +145,8 @@ public class Popup : MonoBehaviour
         else if (popupType == PopupType.NOT_ENOUGH_CREDITS)
         {
             text = transform.Find("Text").GetComponent<Text>();
-            String messageCar = parse.getStandardPopupTexts()[10];
-            text.text = messageCar;
+            String messageCredits = parse.getStandardPopupTexts()[10];
+            text.text = messageCredits;
 
             showShop = true;
         }
