@@ -281,10 +281,10 @@ public class MainMenu : MonoBehaviour
 					}
 
 					if (rotation < 360 - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO && rotation > ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO) {
-						float value40 = Mathf.Abs (rotation - 360 + ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
-						float value80 = Mathf.Abs (rotation - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
+						float distanceToFirstWorldEdge = Mathf.Abs (rotation - 360 + ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
+						float distanceToLastWorldEdge = Mathf.Abs (rotation - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
 
-						if (value40 < value80) {
+						if (distanceToFirstWorldEdge < distanceToLastWorldEdge) {
 							environment.eulerAngles = new Vector3 (environment.eulerAngles.x, environment.eulerAngles.y, 360 - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
 							startEnvironment = environment.rotation;
 							targetEnvironment = Quaternion.Euler (0, 0, -ENVIRONMENT_ANGLE_CHANGE);
@@ -355,10 +355,10 @@ public class MainMenu : MonoBehaviour
 					}
 
 					if (rotation < 360 - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO && rotation > ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO) {
-						float value40 = Mathf.Abs (rotation - 360 + ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
-						float value80 = Mathf.Abs (rotation - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
+						float distanceToFirstWorldEdge = Mathf.Abs (rotation - 360 + ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
+						float distanceToLastWorldEdge = Mathf.Abs (rotation - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
 
-						if (value40 < value80) {
+						if (distanceToFirstWorldEdge < distanceToLastWorldEdge) {
 							environment.eulerAngles = new Vector3 (environment.eulerAngles.x, environment.eulerAngles.y, 360 - ENVIRONMENT_ANGLE_CHANGE * ENVIRONMENT_MAX_RATIO);
 							startEnvironment = environment.rotation;
 							targetEnvironment = Quaternion.Euler (0, 0, -ENVIRONMENT_ANGLE_CHANGE);
