@@ -186,7 +186,7 @@ public class Levels : MonoBehaviour
                 rect.localPosition = new Vector3(positionMax + 0.2f, rect.localPosition.y, rect.localPosition.z);
                 totalSpeed = 0;
             }
-            else if (rect.localPosition.x >0 )
+            else if (rect.localPosition.x >POSITION_MIN )
             {
                 rect.localPosition = new Vector3(-0.2f, rect.localPosition.y, rect.localPosition.z);
                 totalSpeed = 0;
