@@ -17,10 +17,10 @@ public class AutoAbductButton : MonoBehaviour {
     void Start () {
         passMenuValues = FindObjectOfType<PassMenuValues>();
         dataHolder = FindObjectOfType<DataHolder>();
-        string tmp = Application.loadedLevelName;
-        int underscoreIndex = tmp.IndexOf("_");
-        int worldNo = int.Parse(tmp.Substring(5, underscoreIndex - 5));
-        int levelNo = int.Parse(tmp.Substring(11 + underscoreIndex - 5, tmp.Length - tmp.LastIndexOf('l') - 1));
+        string sceneName = Application.loadedLevelName;
+        int underscoreIndex = sceneName.IndexOf("_");
+        int worldNo = int.Parse(sceneName.Substring(5, underscoreIndex - 5));
+        int levelNo = int.Parse(sceneName.Substring(11 + underscoreIndex - 5, sceneName.Length - sceneName.LastIndexOf('l') - 1));
         victory = FindObjectOfType<Victory>();
 
         autoAbductAmount = dataHolder.autoAbducts;
