@@ -37,8 +37,8 @@ public class School : MonoBehaviour {
         for (int i = 0; i < destinations.Length; i++) {
             destinations[i].transform.parent.gameObject.SetActive(false);
 
-            Transform studentName = destinations[i].transform.parent.Find("Student");
-            studentName.position = new Vector3(studentName.position.x, 0.15f, studentName.position.z);
+            Transform student = destinations[i].transform.parent.Find("Student");
+            student.position = new Vector3(student.position.x, 0.15f, student.position.z);
         }
 
         transform.position = new Vector3(transform.position.x, 0.05f, transform.position.z);
