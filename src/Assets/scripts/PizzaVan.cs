@@ -209,13 +209,13 @@ public class PizzaVan : MonoBehaviour {
             Debug.Log("MAIN CLOSER");
             Material[] backMaterials = indicatorBack.GetComponent<MeshRenderer>().materials;
             Material[] mainMaterials = indicatorMain.GetComponent<MeshRenderer>().materials;
-            Material[] m1 = new Material[1];
-            Material[] m2 = new Material[1];
-            m1[0] = backMaterials[0];
-            m2[0] = mainMaterials[0];
+            Material[] newMainMaterials = new Material[1];
+            Material[] newBackMaterials = new Material[1];
+            newMainMaterials[0] = backMaterials[0];
+            newBackMaterials[0] = mainMaterials[0];
             //Swap indicator front back materials so front is always closer to camera
-            indicatorBack.GetComponent<MeshRenderer>().materials = m2;
-            indicatorMain.GetComponent<MeshRenderer>().materials = m1;
+            indicatorBack.GetComponent<MeshRenderer>().materials = newBackMaterials;
+            indicatorMain.GetComponent<MeshRenderer>().materials = newMainMaterials;
 
             frontRenderer = indicatorBack.GetComponent<MeshRenderer>();
         }
