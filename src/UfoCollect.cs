@@ -418,17 +418,17 @@ public class UfoCollect : MonoBehaviour {
         {
             targetY -= 360;
         }
-        float newRotY;
+        float stepY;
         if (initialRotY > 180 && targetY < 180)
         {
             float newStepSize = -(initialRotY - targetY);
             if (Mathf.Abs(newStepSize) > 180)
             {
-                newRotY = 360 + newStepSize;
+                stepY = 360 + newStepSize;
             }
             else
             {
-                newRotY = newStepSize;
+                stepY = newStepSize;
             }
         }
         else if (initialRotY < 180 && targetY > 180)
@@ -436,18 +436,18 @@ public class UfoCollect : MonoBehaviour {
             float newStepSize = targetY - initialRotY;
             if (Mathf.Abs(newStepSize) > 180)
             {
-                newRotY = -(360 - newStepSize);
+                stepY = -(360 - newStepSize);
             }
             else
             {
-                newRotY = newStepSize;
+                stepY = newStepSize;
             }
         }
         else
         {
-            newRotY = targetY - initialRotY;
+            stepY = targetY - initialRotY;
         }
-        float rotY = initialRotY + newRotY * 1.5f * Time.deltaTime;
+        float rotY = initialRotY + stepY * 1.5f * Time.deltaTime;
         transform.eulerAngles = new Vector3(0, rotY, 0);
     }
 
