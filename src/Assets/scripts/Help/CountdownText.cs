@@ -131,9 +131,9 @@ public class CountdownText : MonoBehaviour
         middleViewport.y = transform.position.y;
 
         float betweenX = middleViewport.x - transform.position.x;
-        float betweenY = middleViewport.z - transform.position.z;
+        float betweenZ = middleViewport.z - transform.position.z;
 
-        betweenVector = new Vector3(-betweenX, 0, -betweenY);
+        betweenVector = new Vector3(-betweenX, 0, -betweenZ);
         transform.LookAt(cameraPosition + betweenVector);
         transform.Rotate(0, 180, 0, Space.Self);
         if (oldTNumber != mainText.text)
