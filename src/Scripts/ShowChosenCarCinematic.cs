@@ -8,8 +8,7 @@ public class ShowChosenCarCinematic: MonoBehaviour {
     // Use this for initialization
     void Start () {
         List<CarCinematic> cars = new List<CarCinematic>();
-        CarCinematic[] carArray = FindObjectsOfType<CarCinematic>();
-        cars.AddRange(carArray);
+        cars.AddRange(FindObjectsOfType<CarCinematic>());
 
         int[] chosenSlowCars = PlayerPrefsX.GetIntArray("chosenSlowCars");
         int[] chosenAverageCars = PlayerPrefsX.GetIntArray("chosenAverageCars");
@@ -23,8 +22,7 @@ public class ShowChosenCarCinematic: MonoBehaviour {
         List<GameObject> averageCars = new List<GameObject>();
         List<GameObject> fastCars = new List<GameObject>();
 
-        GameObject carGalleryObj = carGalleryPrefab;
-        CarGallery carGallery = carGalleryObj.GetComponent<CarGallery>();
+        CarGallery carGallery = carGalleryPrefab.GetComponent<CarGallery>();
         
         for (int i = 0; i < cars.Count; i++)
         {
