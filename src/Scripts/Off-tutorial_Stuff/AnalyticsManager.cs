@@ -102,25 +102,25 @@ public class AnalyticsManager : MonoBehaviour {
     }
 
     private int getNumberOfUnlockedCars() {
-        int[] p10s = PlayerPrefsX.GetIntArray("abductedCarsSlow");
-        int[] p20s = PlayerPrefsX.GetIntArray("abductedCarsAverage");
-        int[] p30s = PlayerPrefsX.GetIntArray("abductedCarsFast");
+        int[] slowAbducts = PlayerPrefsX.GetIntArray("abductedCarsSlow");
+        int[] averageAbducts = PlayerPrefsX.GetIntArray("abductedCarsAverage");
+        int[] fastAbducts = PlayerPrefsX.GetIntArray("abductedCarsFast");
         int unlockedCars = -3;
 
-        for (int x = 0; x < p10s.Length; x++)
+        for (int x = 0; x < slowAbducts.Length; x++)
         {
-            if (p10s[x] >= 0)
+            if (slowAbducts[x] >= 0)
                 unlockedCars++;
         }
 
-        for (int x = 0; x < p20s.Length; x++)
+        for (int x = 0; x < averageAbducts.Length; x++)
         {
-            if (p20s[x] >= 0)
+            if (averageAbducts[x] >= 0)
                 unlockedCars++;
         }
-        for (int x = 0; x < p30s.Length; x++)
+        for (int x = 0; x < fastAbducts.Length; x++)
         {
-            if (p30s[x] >= 0)
+            if (fastAbducts[x] >= 0)
                 unlockedCars++;
         }
         return unlockedCars;
