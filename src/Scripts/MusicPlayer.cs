@@ -146,8 +146,7 @@ public class MusicPlayer : MonoBehaviour
         }
 
         int index = Random.Range(0, randomTimes.Length);
-        float randomTime = randomTimes[index];
-        return randomTime;
+        return randomTimes[index];
     }
 
     public void muteMusic(bool mute)
