@@ -80,8 +80,7 @@ public class DailyGiftManager : MonoBehaviour
 
     private DateTime ReadTimestamp(string key)
     {
-        Int64 temp = Convert.ToInt64(PlayerPrefs.GetString(key));
-        return DateTime.FromBinary(temp);
+        return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(key)));
     }
 
     private void WriteTimestamp(string key, DateTime time)
