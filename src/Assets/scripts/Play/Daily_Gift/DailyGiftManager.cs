@@ -32,10 +32,10 @@ public class DailyGiftManager : MonoBehaviour
 
     void Update()
     {
-        TimeSpan remainingSpan = UnbiasedTime.Instance.Now() - targetTime;
-        double timeRemaining = remainingSpan.TotalSeconds / 3600;
+        TimeSpan passedSpan = UnbiasedTime.Instance.Now() - targetTime;
+        double hoursPassed = passedSpan.TotalSeconds / 3600;
 
-        if (timeRemaining > 12 && timeRemaining < 36)
+        if (hoursPassed > 12 && hoursPassed < 36)
         {
             Debug.Log("Give Gift");
             DateTime dailyGiveTime = UnbiasedTime.Instance.Now();
@@ -62,7 +62,7 @@ public class DailyGiftManager : MonoBehaviour
             PlayerPrefs.SetInt("dailyGiftIndex", currentIndex);
             
         }
-        else if (timeRemaining > 36)
+        else if (hoursPassed > 36)
         {
             Debug.Log("restart");
             DateTime dailyGiveTime = UnbiasedTime.Instance.Now();
