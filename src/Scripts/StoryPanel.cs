@@ -59,8 +59,8 @@ public class StoryPanel : MonoBehaviour
             MainMenu mainMenu = FindObjectOfType<MainMenu>();
 
             //last panel after world 3 done
-            bool creditsShown =  PlayerPrefs.GetInt("creditsShown")  == 0 ? true : false;
-            if (storylineID == 3 && creditsShown == true)
+            bool creditsNotShown =  PlayerPrefs.GetInt("creditsShown")  == 0 ? true : false;
+            if (storylineID == 3 && creditsNotShown == true)
             {
                 PlayerPrefs.SetInt("creditsShown",1);
 				SceneManager.LoadScene ("Credits");
