@@ -381,7 +381,7 @@ public class CameraEndZoom : MonoBehaviour
     {
         if (!ufoCalled)
         {
-            ufo = (GameObject)Instantiate(ufo, new Vector3(0, 0, 0), new Quaternion());
+            ufo = Instantiate(ufo, new Vector3(0, 0, 0), new Quaternion());
             FindObjectOfType<MusicPlayer>().stopMusic();
 
             CarMovement[] allCars = FindObjectsOfType<CarMovement>();
