@@ -47,7 +47,7 @@ public class CameraEndZoom : MonoBehaviour
     private float startCameraMoveTimer;
     private Vector3 cameraFinishPoint;
 
-    private const float CAMERA_MOVE_SPEED = 10;
+    private const float FIELD_OF_VIEW = 10;
 
     public GameObject ufo;
     private float ufoFirstAppearTimer = 0.0f;
@@ -112,14 +112,14 @@ public class CameraEndZoom : MonoBehaviour
         beforeTakeScreenshot = true;
 
         FindObjectOfType<FadeInOut>().startFadeInOut(true);
-        GetComponent<Camera>().fieldOfView = CAMERA_MOVE_SPEED * (16 / 9f / ((float)Screen.width / (float)Screen.height));
+        GetComponent<Camera>().fieldOfView = FIELD_OF_VIEW * (16 / 9f / ((float)Screen.width / (float)Screen.height));
 
         bool isWideScreen = GameData.isVeryWideScreen();
 
         if (isWideScreen)
         {
             FindObjectOfType<CanvasScaler>().matchWidthOrHeight = 1;
-            GetComponent<Camera>().fieldOfView = CAMERA_MOVE_SPEED;
+            GetComponent<Camera>().fieldOfView = FIELD_OF_VIEW;
         }
     }
 
