@@ -823,8 +823,7 @@ public class Victory : MonoBehaviour {
                 //THIS IF BLOCK IS TO SHOW POPUPS ONLY ONCE
                 if (currentLevel <= currentLevelValue)
                 {
-                    int tempIndex = popup.messageIndex;
-                    PlayerPrefs.SetInt("bossMenuIndex", tempIndex);
+                    PlayerPrefs.SetInt("bossMenuIndex", popup.messageIndex);
 
                     PlayerPrefs.SetInt("spawnPopup", (int)popup.popupType);
                 }
