@@ -152,7 +152,7 @@ public class Victory : MonoBehaviour {
             thief = thiefO.GetComponent<CarMovement>();
         }
 
-        setStars();
+        findConvoyText();
 
         GameObject[] roadsY = GameObject.FindGameObjectsWithTag("Road");
         Vector3 tempRoadPos;
@@ -576,7 +576,7 @@ public class Victory : MonoBehaviour {
         return	maxTap - numberOfSwitchTaps;
     }
 
-    private void setStars()
+    private void findConvoyText()
     {
         convoyText = GameObject.Find("ConvoyText").GetComponent<Text>();
     }
