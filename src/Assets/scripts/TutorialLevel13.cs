@@ -76,8 +76,8 @@ public class TutorialLevel13 : MonoBehaviour {
         FindObjectOfType<AutoAbductButton>().updateAutoAbductNumberForTutorial();
 
         this.autoAbductIcon = GameObject.Find("AutoAbductButton");
-        Color i = this.autoAbductIcon.GetComponent<Image>().color;
-        this.autoAbductIcon.GetComponent<Image>().color = new Color(i.r, i.g, i.b, i.a);
+        Color iconColor = this.autoAbductIcon.GetComponent<Image>().color;
+        this.autoAbductIcon.GetComponent<Image>().color = new Color(iconColor.r, iconColor.g, iconColor.b, iconColor.a);
         this.autoAbductIcon.SetActive(false);
 
         ParseXML store = FindObjectOfType<ParseXML>();

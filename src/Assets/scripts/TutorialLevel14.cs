@@ -85,8 +85,8 @@ public class TutorialLevel14 : MonoBehaviour {
         slower.updateSlowerNumberForTutorial();
 
         this.slowIcon = GameObject.Find("SlowButtonScreen");
-        Color i = this.slowIcon.GetComponent<Image>().color;
-        this.slowIcon.GetComponent<Image>().color = new Color(i.r, i.g, i.b, i.a);
+        Color iconColor = this.slowIcon.GetComponent<Image>().color;
+        this.slowIcon.GetComponent<Image>().color = new Color(iconColor.r, iconColor.g, iconColor.b, iconColor.a);
         this.slowIcon.SetActive(false);
 
         ParseXML store = FindObjectOfType<ParseXML>();

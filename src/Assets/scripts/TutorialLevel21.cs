@@ -90,8 +90,8 @@ public class TutorialLevel21 : MonoBehaviour {
         this.gravityScript.updateGravityNumberForTutorial();
 
         this.gravityIcon = this.gravityScript.gameObject;
-        Color i = this.gravityIcon.GetComponent<Image>().color;
-        this.gravityIcon.GetComponent<Image>().color = new Color(i.r, i.g, i.b, i.a);
+        Color iconColor = this.gravityIcon.GetComponent<Image>().color;
+        this.gravityIcon.GetComponent<Image>().color = new Color(iconColor.r, iconColor.g, iconColor.b, iconColor.a);
         this.gravityScript.enabled = false;
         this.gravityIcon.SetActive(false);
 
