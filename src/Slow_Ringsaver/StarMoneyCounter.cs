@@ -209,9 +209,9 @@ public class StarMoneyCounter : MonoBehaviour {
 		if (!zeroAnimationStarted) 
 		{
 			zeroAnimationStarted = true;
-			Animator zam = GameObject.Find ("EndPanel/CoverInner/ZeroPanel/Zero").GetComponent<Animator> ();
-			zam.SetTrigger ("Start");
-			zam.SetInteger ("StarUntil", numberOfStars - 1);
+			Animator zeroAnimator = GameObject.Find ("EndPanel/CoverInner/ZeroPanel/Zero").GetComponent<Animator> ();
+			zeroAnimator.SetTrigger ("Start");
+			zeroAnimator.SetInteger ("StarUntil", numberOfStars - 1);
 		}
 	}
 
