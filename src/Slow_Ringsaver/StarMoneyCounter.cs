@@ -215,7 +215,7 @@ public class StarMoneyCounter : MonoBehaviour {
 		}
 	}
 
-	public void setNumberofStars (int i) {
-		numberOfStars = i;
+	public void setNumberofStars (int stars) {
+		numberOfStars = stars;
 	}
 }
