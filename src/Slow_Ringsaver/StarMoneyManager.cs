@@ -36,10 +36,10 @@ public class StarMoneyManager : MonoBehaviour {
 
 		int arrayIndex = world * 30 + level;
 		
-		int[] neededStars = new int[3];
-		neededStars [0] = GameData.WORLD_DIFFICULTY_MONEY [world, 0];
-		neededStars [1] = GameData.WORLD_DIFFICULTY_MONEY [world, 1];
-		neededStars [2] = GameData.WORLD_DIFFICULTY_MONEY [world, 2];
+		int[] starMoney = new int[3];
+		starMoney [0] = GameData.WORLD_DIFFICULTY_MONEY [world, 0];
+		starMoney [1] = GameData.WORLD_DIFFICULTY_MONEY [world, 1];
+		starMoney [2] = GameData.WORLD_DIFFICULTY_MONEY [world, 2];
 
 		levelStars = new bool[3];
 		levelStars [0] = gameDifficultyStars [arrayIndex] > 0 ? true : false;
@@ -55,9 +55,9 @@ public class StarMoneyManager : MonoBehaviour {
 		anims[2].SetBool("BronzeDoink", !levelStars[2]);
 		
 		eachMoney = new int[3];
-		eachMoney[0] = !levelStars[0] ? neededStars[0] : 0;
-		eachMoney[1] = !levelStars[1] ? neededStars[1] : 0;
-		eachMoney[2] = !levelStars[2] ? neededStars[2] : 0;
+		eachMoney[0] = !levelStars[0] ? starMoney[0] : 0;
+		eachMoney[1] = !levelStars[1] ? starMoney[1] : 0;
+		eachMoney[2] = !levelStars[2] ? starMoney[2] : 0;
 		Debug.Log ("eachMoney[0]  : " + eachMoney [0]);
 		Debug.Log ("eachMoney[1]  : " + eachMoney [1]);
 		Debug.Log ("eachMoney[2]  : " + eachMoney [2]);
