@@ -8,7 +8,7 @@ using UnityStandardAssets.ImageEffects;
 public static partial class Scenes
 {
     // the tutorial of each level that has one: [world-1][level] = (script, BossPopups index)
-    private static readonly (Type, int)[] tutorials1 =
+    private static readonly (Type, int)[] tutorials =
     {
         (typeof(TutorialLevel2), 1), (typeof(TutorialLevel3), 3), (typeof(TutorialLevel13), 5),
         (typeof(TutorialLevel14), 8), (typeof(TutorialLevel15), 9), (typeof(TutorialLevel18), 10),
@@ -114,7 +114,7 @@ public static partial class Scenes
 
     private static void Tutorial(string script)
     {
-        foreach ((Type type, int index) in tutorials1)
+        foreach ((Type type, int index) in tutorials)
         {
             if (type.Name != script)
             {
