@@ -136,7 +136,7 @@ public class Circle : MonoBehaviour {
 	}
 
 	public Vector3 getPositionFromAngle(float angle) {
-		Vector3 position = new Vector3(this.transform.position.x+radius*Mathf.Sin(0.017453292f*angle), this.transform.position.y, this.transform.position.z+radius*Mathf.Cos(0.017453292f*angle));
+		Vector3 position = new Vector3(this.transform.position.x+radius*Mathf.Sin(Mathf.Deg2Rad*angle), this.transform.position.y, this.transform.position.z+radius*Mathf.Cos(Mathf.Deg2Rad*angle));
 		return position;
 	}
 
