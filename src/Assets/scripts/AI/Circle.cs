@@ -136,8 +136,7 @@ public class Circle : MonoBehaviour {
 	}
 
 	public Vector3 getPositionFromAngle(float angle) {
-		Vector3 position = new Vector3(this.transform.position.x+radius*Mathf.Sin(Mathf.Deg2Rad*angle), this.transform.position.y, this.transform.position.z+radius*Mathf.Cos(Mathf.Deg2Rad*angle));
-		return position;
+		return new Vector3(this.transform.position.x+radius*Mathf.Sin(Mathf.Deg2Rad*angle), this.transform.position.y, this.transform.position.z+radius*Mathf.Cos(Mathf.Deg2Rad*angle));
 	}
 
 	public bool isInsideCircle(SwitchPeers atAcuteAngle) {
