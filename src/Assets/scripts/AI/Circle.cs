@@ -101,16 +101,16 @@ public class Circle : MonoBehaviour {
 				betweenAngle -= 360;
 			}
 			Circle otherCircle = findOtherCircle(result);
-			float angleDistance = getAngleOfObject(otherCircle.gameObject);
+			float otherCircleAngle = getAngleOfObject(otherCircle.gameObject);
 			float min = result.minPeer.getAnglePosition(this);
 			float max = result.maxPeer.getAnglePosition(this);
 			if(result.maxPeer.isSwitchActive() && result.minPeer.isSwitchActive()) {
-				if(angleDistance < max && angleDistance > min) {
+				if(otherCircleAngle < max && otherCircleAngle > min) {
 					if(betweenAngle < max && betweenAngle > min) {
 						return result;
 					}
 				} else {
-					if(angleDistance > max || angleDistance < min) {
+					if(otherCircleAngle > max || otherCircleAngle < min) {
 						if(betweenAngle < min || betweenAngle > max) {
 							return result;
 						}
