@@ -821,9 +821,7 @@ public class CarMovement : MonoBehaviour {
             }
         }
 
-        float distance = activeCircleScript.getRadius() * Mathf.PI * 2 * (angleDistance / 360);
-
-        return distance;
+        return activeCircleScript.getRadius() * Mathf.PI * 2 * (angleDistance / 360);
     }
 
     // inverse
