@@ -225,7 +225,7 @@ public class Objects : MonoBehaviour
             if (slowCars[i] != -1 && slowCarList.Count > currentIndex)
             {
                 CarMovement carToChange = slowCarList[currentIndex].GetComponent<CarMovement>();
-                GameObject newCar = (GameObject)Instantiate(carGallery.getSlowCar(slowCars[i]),
+                GameObject newCar = Instantiate(carGallery.getSlowCar(slowCars[i]),
                     carToChange.transform.position,
                     carToChange.transform.rotation);
                 newCar.GetComponent<CarMovement>().initialize(carToChange.getActiveCircle(),
@@ -243,7 +243,7 @@ public class Objects : MonoBehaviour
             if (i < averageCars.Length && averageCars[i] != -1 && averageCarList.Count > currentIndex)
             {
                 CarMovement carToChange = averageCarList[currentIndex].GetComponent<CarMovement>();
-                GameObject newCar = (GameObject)Instantiate(carGallery.getAverageCar(averageCars[i]),
+                GameObject newCar = Instantiate(carGallery.getAverageCar(averageCars[i]),
                     carToChange.transform.position,
                     carToChange.transform.rotation);
                 newCar.GetComponent<CarMovement>().initialize(carToChange.getActiveCircle(),
@@ -261,7 +261,7 @@ public class Objects : MonoBehaviour
             if (fastCarList.Count > currentIndex && i < fastCars.Length && fastCars[i] != -1)
             {
                 CarMovement carToChange = fastCarList[currentIndex].GetComponent<CarMovement>();
-                GameObject newCar = (GameObject)Instantiate(carGallery.getFastCar(fastCars[i]),
+                GameObject newCar = Instantiate(carGallery.getFastCar(fastCars[i]),
                     carToChange.transform.position,
                     carToChange.transform.rotation);
                 newCar.GetComponent<CarMovement>().initialize(carToChange.getActiveCircle(),
