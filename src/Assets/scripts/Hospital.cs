@@ -44,7 +44,7 @@ public class Hospital : MonoBehaviour {
 
         this.transform.position = new Vector3(this.transform.position.x, .05f, this.transform.position.z);
 
-        countdownText = (GameObject)Instantiate((GameObject)Resources.Load("CountdownText"));
+        countdownText = Instantiate((GameObject)Resources.Load("CountdownText"));
         countdownText.GetComponent<CountdownText>().initialize(CountdownText.CountdownType.HOSPITAL, gameObject);
 
         // Turn off smoke
