@@ -19,8 +19,7 @@ public class Objects : MonoBehaviour
     void Start()
     {
         cars = new List<CarMovement>();
-        CarMovement[] AllCars = FindObjectsOfType<CarMovement>();
-        cars.AddRange(AllCars);
+        cars.AddRange(FindObjectsOfType<CarMovement>());
         applyChosenCar();
         GetComponent<Victory>().setCars(cars);
         switches = FindObjectsOfType<SwitchPoint>();
