@@ -6,7 +6,7 @@ using System;
 public class EnergyManager : MonoBehaviour
 {
     // energy cap, and seconds needed to regain one energy while below the cap
-    private const int MAX_ENERGY = 10;
+    public const int MAX_ENERGY = 10;
     private const int ENERGY_REFILL_SECONDS = 600;
 
     private DataHolder dataHolder;

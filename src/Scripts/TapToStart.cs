@@ -39,7 +39,7 @@ public class TapToStart : MonoBehaviour
         }
         if (!PlayerPrefs.HasKey("energy"))
         {
-            PlayerPrefs.SetInt("energy", 10);
+            PlayerPrefs.SetInt("energy", EnergyManager.MAX_ENERGY);
             Debug.Log("SETTT MAX ENERGY"); 
         }
 

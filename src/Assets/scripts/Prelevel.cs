@@ -119,7 +119,7 @@ public class Prelevel : MonoBehaviour
 	{
 		energyCountText.text = parser.getShopTexts()[19] + ": " + energyManager.getEnergyCount();
 		
-		if (int.Parse(energyManager.getEnergyCount()) < 10)
+		if (int.Parse(energyManager.getEnergyCount()) < EnergyManager.MAX_ENERGY)
 		{
 			energyCountText.text += " (" + energyManager.getEnergyTime() + ")";
 		}
