@@ -65,7 +65,7 @@ public class ShopEnergy : MonoBehaviour {
 
         enoughMoneyColor = Color.white;
 
-        group2.transform.Find("WatchAds").Find("Title").GetComponent<Text>().text = parser.getShopTexts()[1] + "-" + 10.ToString(); ;
+        group2.transform.Find("WatchAds").Find("Title").GetComponent<Text>().text = parser.getShopTexts()[1] + "-" + AdManager.VIDEO_ENERGY.ToString(); ;
         group2.transform.Find("BuyEnergy1").Find("Title").GetComponent<Text>().text = parser.getShopTexts()[1] + "-" + GameData.ENERGY_IAP_COUNTS[0].ToString();
         group2.transform.Find("BuyEnergy2").Find("Title").GetComponent<Text>().text = parser.getShopTexts()[1] + "-" + GameData.ENERGY_IAP_COUNTS[1].ToString();
         group2.transform.Find("BuyEnergy3").Find("Title").GetComponent<Text>().text = parser.getShopTexts()[1] + "-" + GameData.ENERGY_IAP_COUNTS[2].ToString();

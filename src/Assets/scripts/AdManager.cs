@@ -12,8 +12,8 @@ public class AdManager : MonoBehaviour
     public string admobBannerId = "ca-app-pub-banner";
     public string admobInterstitialId = "ca-app-pub-interstitial";
 
-    private const int VIDEO_ENERGY = 10; // the shop tile promises 10
-    private const int MORE_ENERGY = 12; // the lose popup promises 12
+    public const int VIDEO_ENERGY = 10; // energy of the shop's video tile
+    public const int MORE_ENERGY = 12; // energy of the lost level's video popup
 
     private BannerView bannerView;
     private InterstitialAd interstitial;

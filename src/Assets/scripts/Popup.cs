@@ -170,13 +170,13 @@ public class Popup : MonoBehaviour
             text = transform.Find("Text").GetComponent<Text>();
 
             String moreEnergy = parse.getStandardPopupTexts()[20];
-            moreEnergy = moreEnergy.Replace("*", 12.ToString());
+            moreEnergy = moreEnergy.Replace("*", AdManager.MORE_ENERGY.ToString());
 
             text.text = moreEnergy;
 
             Text twoX = transform.Find("2x").GetComponent<Text>();
 
-            twoX.text = 12.ToString();
+            twoX.text = AdManager.MORE_ENERGY.ToString();
 
             Text yesButton = transform.Find("YesButton").GetComponent<Text>();
             yesButton.text = parse.getStandardPopupTexts()[7];
