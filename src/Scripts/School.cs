@@ -31,7 +31,7 @@ public class School : MonoBehaviour {
 
         anglePosition = circle.GetComponent<Circle>().getAngleOfObject(gameObject);
         destinations = GameObject.FindGameObjectsWithTag("Student");
-        countdownText = Instantiate(Resources.Load<GameObject>("CountdownText")) as GameObject;
+        countdownText = Instantiate(Resources.Load<GameObject>("CountdownText"));
         countdownText.GetComponent<CountdownText>().initialize(CountdownText.CountdownType.SCHOOL, gameObject);
 
         for (int i = 0; i < destinations.Length; i++) {

@@ -49,7 +49,7 @@ public class ShowChosenCarCinematic: MonoBehaviour {
             if (chosenSlowCars[i] != -1 && slowCars.Count > newCarIndex)
             {
                 CarCinematic oldCar = slowCars[newCarIndex].GetComponent<CarCinematic>();
-                GameObject newCar = Instantiate(carGallery.getSlowCar(chosenSlowCars[i]), oldCar.transform.position, oldCar.transform.rotation) as GameObject;
+                GameObject newCar = Instantiate(carGallery.getSlowCar(chosenSlowCars[i]), oldCar.transform.position, oldCar.transform.rotation);
                 removeAndAddComponents(newCar, oldCar.radius, oldCar.activeCircle, oldCar.anglePosition, oldCar.carTurnsClockwise, oldCar.carType,
                     oldCar.specificSpeedEnabled, oldCar.specificSpeed);
                 cars[cars.IndexOf(oldCar)] = newCar.GetComponent<CarCinematic>();
@@ -65,7 +65,7 @@ public class ShowChosenCarCinematic: MonoBehaviour {
             if (i < chosenAverageCars.Length && chosenAverageCars[i] != -1 && averageCars.Count > newCarIndex)
             {
                 CarCinematic oldCar = averageCars[newCarIndex].GetComponent<CarCinematic>();
-                GameObject newCar = Instantiate(carGallery.getAverageCar(chosenAverageCars[i]), oldCar.transform.position, oldCar.transform.rotation) as GameObject;
+                GameObject newCar = Instantiate(carGallery.getAverageCar(chosenAverageCars[i]), oldCar.transform.position, oldCar.transform.rotation);
                 removeAndAddComponents(newCar, oldCar.radius, oldCar.activeCircle, oldCar.anglePosition, oldCar.carTurnsClockwise, oldCar.carType,
                     oldCar.specificSpeedEnabled, oldCar.specificSpeed);
                 cars[cars.IndexOf(oldCar)] = newCar.GetComponent<CarCinematic>();
@@ -81,7 +81,7 @@ public class ShowChosenCarCinematic: MonoBehaviour {
             if (fastCars.Count > newCarIndex && i < chosenFastCars.Length && chosenFastCars[i] != -1)
             {
                 CarCinematic oldCar = fastCars[newCarIndex].GetComponent<CarCinematic>();
-                GameObject newCar = Instantiate(carGallery.getFastCar(chosenFastCars[i]), oldCar.transform.position, oldCar.transform.rotation) as GameObject;
+                GameObject newCar = Instantiate(carGallery.getFastCar(chosenFastCars[i]), oldCar.transform.position, oldCar.transform.rotation);
                 removeAndAddComponents(newCar, oldCar.radius, oldCar.activeCircle, oldCar.anglePosition, oldCar.carTurnsClockwise, oldCar.carType,
                     oldCar.specificSpeedEnabled, oldCar.specificSpeed);
                 cars[cars.IndexOf(oldCar)] = newCar.GetComponent<CarCinematic>();
