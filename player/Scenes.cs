@@ -1,5 +1,5 @@
 // Unity's scenes are not in the tree: per scene, the player creates the game's own scripts that the scene
-// holds, with the serialized values and prefab references the jobs need, and the empty children that a
+// holds, with the serialized values and prefab references the game's scripts need, and the empty children that a
 // script counts or indexes. Nothing else of a scene is built (lookups by name create the rest).
 using System;
 using System.Reflection;
