@@ -1,4 +1,4 @@
-// The menu jobs, driven through the player's scenes as their buttons and animation events would drive them.
+// The menus, driven through the player's scenes as their buttons and animation events would drive them.
 using System;
 using System.IO;
 using System.Linq;
