@@ -185,7 +185,7 @@ public class PauseMenu : MonoBehaviour
 
         energyCountText.text = parser.getShopTexts()[19] + ": " + energyManager.getEnergyCount();
 
-        if (int.Parse(energyManager.getEnergyCount()) < 10)
+        if (int.Parse(energyManager.getEnergyCount()) < EnergyManager.MAX_ENERGY)
         {
 
             energyTimeText.text = "(" + energyManager.getEnergyTime() + ")";
